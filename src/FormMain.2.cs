@@ -1,4 +1,3 @@
-using ConnectionNetworkingTrafficGenerator.ApplicationSpecific;
 using Calranex.Unity.Connection;
 using Calranex.Utility;
 using System;
@@ -160,7 +159,7 @@ namespace ConnectionNetworkingTrafficGenerator
                     // thread, polls it every 100 ms. Application.DoEvents keeps the splash screen
                     // and main form painting during the wait. Closing the splash screen afterwards
                     // ends the ShowDialog call below.
-                    Task launchAllExerciseThreadsTask = Task.Factory.StartNew( LaunchAllTrafficProfilesForAllNodes );
+                    System.Threading.Tasks.Task launchAllExerciseThreadsTask = System.Threading.Tasks.Task.Factory.StartNew( LaunchAllTrafficProfilesForAllNodes );
                     while( !launchAllExerciseThreadsTask.Wait( 100 ) )
                     {
                         Application.DoEvents();
@@ -670,7 +669,7 @@ namespace ConnectionNetworkingTrafficGenerator
 
         private void buttonDeleteMessageOffPeakProfile_Click( object sender, EventArgs e )
         {
-            DeleteSelectedProfile( comboOffPeakMessageProfile.Text, true );
+            DeleteSelectedProfile( comboOffPeakMessageProfile.Text, false );
         }
 
         /// <summary>

@@ -4,14 +4,7 @@ using System;
 using System.Data;
 using System.Diagnostics;
 using System.Windows.Forms;
-using Calranex.Connections;
-using Calranex.Connections.Database;
-using Calranex.Connections.DatabaseType;
-using Calranex.InformationModel;
-using Message = Calranex.InformationModel.Message;
 using Calranex.Utility;
-using Calranex.Utility.RandomNameGeneratorFunctions;
-using Calranex.Utility.Settings.Database;
 
 #endregion
 
@@ -246,8 +239,7 @@ namespace ConnectionNetworkingTrafficGenerator
             GetStatsFromNetworkNode( pNode.MessageTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
 
             pRow[ FormMain.TableColumnNames.MessageLoadStateId.ToString() ] = lState;
-            // Unlike the directory columns, the message state text carries no start time suffix.
-            pRow[ FormMain.TableColumnNames.MessageLoadState.ToString() ] = ( (NodeTestingStatus) lState ).ToString();
+            pRow[ FormMain.TableColumnNames.MessageLoadState.ToString() ] = ( (NodeTestingStatus) lState ).ToString() + lLoadStartTime;
             pRow[ FormMain.TableColumnNames.MessageOperationsExecuted.ToString() ] = lOpsPerformed;
             pRow[ FormMain.TableColumnNames.MessageOperationsPending.ToString() ] = lOpsPending;
             pRow[ FormMain.TableColumnNames.MessageOperationErrors.ToString() ] = lErrors;

@@ -2,19 +2,10 @@ using System;
 using System.Windows.Forms;
 using System.Threading;
 
-using Connection;
-using Cisco.Unity.Connection;
-
 namespace ConnectionNetworkingTrafficGenerator
 {
     public partial class FormMain : Form
     {
-        #region Delegate cross thread methods
-        //  This delegate enables asynchronous calls and cross thread method calls for setting
-        //  properties on the ConnectionServerLogin.
-        private delegate void ConnectionServerLoginEventHandlerDelegate(ConnectionServer pConnectionServer);
-        #endregion //Delegate cross thread mathods
-
         #region TableColumnNames enumeration
         /// <summary>
         /// Column order of the results grid. Each value is used as a column index, so members must
@@ -82,10 +73,5 @@ namespace ConnectionNetworkingTrafficGenerator
             MessageOperationErrors
         }
         #endregion //TableColumnNames
-
-        #region Track data grid results
-        // Thread delegate
-        private delegate void UpdateGridTestResultsDelegate(NetworkNode pNetworkNode);
-        #endregion Track data grid results
     }
 }

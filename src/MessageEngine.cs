@@ -1,5 +1,5 @@
-using Cisco.Unity.Connection;
-using Cisco.Utility;
+using Calranex.Unity.Connection;
+using Calranex.Utility;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -102,7 +102,7 @@ namespace ConnectionNetworkingTrafficGenerator
         /// </summary>
         public MessageEngine(NetworkNode pTargetNode, MessageProfile pTrafficProfile, Action<NetworkNode> pOperationResultCallback, string pEngineName, List<NetworkNode> pActiveNodes, string pJobId)
         {
-            if (pTargetNode == null || pTargetNode.ConnectionServer == null || pTargetNode.ConnectionServer.DatabaseConnectionStatus != ConnectionStatus.DatabaseConnectionSuccess)
+            if (pTargetNode == null || pTargetNode.ConnectionServer == null || pTargetNode.ConnectionServer.DatabaseConnectionStatus != ConnectionStatus.Connected)
             {
                 throw new ArgumentException("Invalid NetworkNode object passed to TrafficEngine constructor");
             }
@@ -295,7 +295,7 @@ namespace ConnectionNetworkingTrafficGenerator
         private void GetMessagingTargetsOnServer(ConnectionServer pServer)
         {
             Logger.LogMethodEntry("GetMessagingTargetOnServer", this);
-            if (pServer == null || pServer.DatabaseConnectionStatus != ConnectionStatus.DatabaseConnectionSuccess)
+            if (pServer == null || pServer.DatabaseConnectionStatus != ConnectionStatus.Connected)
             {
                 return;
             }
@@ -378,7 +378,7 @@ namespace ConnectionNetworkingTrafficGenerator
 
             // One consumer thread means database calls and counter updates from tasks never
             // overlap each other.
-            Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 //Now start consuming work off the queue
                 foreach (MessageTask task in _taskQueue.GetConsumingEnumerable())
@@ -873,7 +873,7 @@ namespace ConnectionNetworkingTrafficGenerator
             }
             else
             {
-                wavFile = AppDomain.CurrentDomain.BaseDirectory + "WAVFiles\\VoiceMessage_Large.wav";
+                wavFile = AppDomain.CurrentDomain.BaseDirectory + "WAVFiles\\VoiceMessage_Long.wav";
             }
             //First, get a target user on remote system - choose the one with the least messages sent...
             RemoteMessageTarget rmt = _remoteMessagingTargets.Where(t => t.TargetType == MessageTaskTargetType.DistributionList).OrderBy(t => t.MessagesSent).FirstOrDefault();

@@ -345,32 +345,32 @@ namespace ConnectionNetworkingTrafficGenerator
         /// </summary>
         public bool IsAnyTestEngineRunning()
         {
-            if (UserTrafficEngine != null && UserTrafficEngine.TestingStatus != TrafficEngine.ETestingStatus.Stopped)
+            if (UserTrafficEngine != null && UserTrafficEngine.TestingStatus != NodeTestingStatus.Stopped)
             {
                 return true;
             }
-            if (ContactTrafficEngine != null && ContactTrafficEngine.TestingStatus != TrafficEngine.ETestingStatus.Stopped)
+            if (ContactTrafficEngine != null && ContactTrafficEngine.TestingStatus != NodeTestingStatus.Stopped)
             {
                 return true;
             }
-            if (ContactVpimTrafficEngine != null && ContactVpimTrafficEngine.TestingStatus != TrafficEngine.ETestingStatus.Stopped)
+            if (ContactVpimTrafficEngine != null && ContactVpimTrafficEngine.TestingStatus != NodeTestingStatus.Stopped)
             {
                 return true;
             }
-            if (ListTrafficEngine != null && ListTrafficEngine.TestingStatus != TrafficEngine.ETestingStatus.Stopped)
+            if (ListTrafficEngine != null && ListTrafficEngine.TestingStatus != NodeTestingStatus.Stopped)
             {
                 return true;
             }
-            if (PartitionTrafficEngine != null && PartitionTrafficEngine.TestingStatus != TrafficEngine.ETestingStatus.Stopped)
+            if (PartitionTrafficEngine != null && PartitionTrafficEngine.TestingStatus != NodeTestingStatus.Stopped)
             {
                 return true;
             }
-            if (SearchSpaceTrafficEngine != null && SearchSpaceTrafficEngine.TestingStatus != TrafficEngine.ETestingStatus.Stopped)
+            if (SearchSpaceTrafficEngine != null && SearchSpaceTrafficEngine.TestingStatus != NodeTestingStatus.Stopped)
             {
                 return true;
             }
             // The message engine's status is compared against TrafficEngine's status enum.
-            if (MessageTrafficEngine != null && MessageTrafficEngine.TestingStatus != TrafficEngine.ETestingStatus.Stopped)
+            if (MessageTrafficEngine != null && MessageTrafficEngine.TestingStatus != NodeTestingStatus.Stopped)
             {
                 return true;
             }

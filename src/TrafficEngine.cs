@@ -4,12 +4,12 @@ namespace ConnectionNetworkingTrafficGenerator
 
     using System;
     using System.Threading;
-    using Logger = Cisco.Utility.Logger;
+    using Logger = Calranex.Utility.Logger;
     using System.Text;
     using System.Collections.Concurrent;
     using System.Threading.Tasks;
     using System.Collections.Generic;
-    using Cisco.Unity.Connection;
+    using Calranex.Unity.Connection;
 
     #endregion
 
@@ -269,7 +269,7 @@ namespace ConnectionNetworkingTrafficGenerator
 
             // The target must already have a connected database. Construction fails rather than
             // starting load against a server that cannot be queried.
-            if ((pTargetNode == null) || (pTargetNode.ConnectionServer == null) || (pTargetNode.ConnectionServer.DatabaseConnectionStatus != ConnectionStatus.DATABASE_CONNECTED))
+            if ((pTargetNode == null) || (pTargetNode.ConnectionServer == null) || (pTargetNode.ConnectionServer.DatabaseConnectionStatus != ConnectionStatus.Connected))
             {
                 throw (new ArgumentException("Invalid NetworkNode object passed to TrafficEngine constructor"));
             }

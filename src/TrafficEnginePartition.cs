@@ -61,10 +61,10 @@ namespace ConnectionNetworkingTrafficGenerator
             }
 
             //set method input parameters   
-            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pName", IfxType.LVarchar, _NewObjectName);
+            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pName", IfxType.LVarChar, _NewObjectName);
             // The name doubles as the description, so a partition that was never edited can be
             // told apart from an edited one, whose description starts with Edited_.
-            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pDescription", IfxType.LVarchar, _NewObjectName);
+            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pDescription", IfxType.LVarChar, _NewObjectName);
 
             // The new ObjectId is returned through the out parameter, and the method does not use
             // it after this point.
@@ -165,7 +165,7 @@ namespace ConnectionNetworkingTrafficGenerator
 
             //set method input parameters                
             ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pObjectId", IfxType.VarChar, _ObjectToDelete["ObjectId"].ToString());
-            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pDescription", IfxType.LVarchar, _NewObjectName);
+            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pDescription", IfxType.LVarChar, _NewObjectName);
 
             //commit, but no output results
             _Results = ConnectionTarget.ConnectionServer.DatabaseFunctions.ExecuteProc();

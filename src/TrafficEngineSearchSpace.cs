@@ -61,10 +61,10 @@ namespace ConnectionNetworkingTrafficGenerator
             }
 
             //set method input parameters   
-            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pName", IfxType.LVarchar, _NewObjectName);
+            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pName", IfxType.LVarChar, _NewObjectName);
             // The description starts out equal to the name. After an edit it changes to Edited_
             // plus the time.
-            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pDescription", IfxType.LVarchar, _NewObjectName);
+            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pDescription", IfxType.LVarChar, _NewObjectName);
 
             // The new ObjectId comes back through the out parameter, and the method does not use
             // it after this point.
@@ -162,7 +162,7 @@ namespace ConnectionNetworkingTrafficGenerator
 
             //set method input parameters                
             ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pObjectId", IfxType.VarChar, _ObjectToDelete["ObjectId"].ToString());
-            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pDescription", IfxType.LVarchar, _NewObjectName);
+            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pDescription", IfxType.LVarChar, _NewObjectName);
 
             //commit, but no output results
             _Results = ConnectionTarget.ConnectionServer.DatabaseFunctions.ExecuteProc();

@@ -127,13 +127,6 @@ namespace ConnectionNetworkingTrafficGenerator
             if (ConnectionTarget.ConnectionServer.DatabaseFunctions.StartNewCommand("csp_ContactCreate", true) == false)
                 return false;
 
-            // The counters and the next extension move forward once the command starts, before the
-            // procedure runs, so a failed create still uses up an extension and counts as a
-            // change.
-            _changesSinceLastObjectCountCheck++;
-            _currentObjectCount++;
-            NextExtensionToBeUsed += 1;
-
             // set the parameters
             ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pAlias", IfxType.VarChar, vAlias, false);
             ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pDisplayName", IfxType.VarChar, vFirstName + " " + vLastName, false);
@@ -155,6 +148,11 @@ namespace ConnectionNetworkingTrafficGenerator
                 return false;
             }
 
+            // The counters and the next extension move forward only after the procedure
+            // succeeds, so a failed create uses up no extension and counts as no change.
+            _changesSinceLastObjectCountCheck++;
+            _currentObjectCount++;
+            NextExtensionToBeUsed += 1;
             return true;
         }
 
