@@ -15,6 +15,11 @@ namespace ConnectionNetworkingTrafficGenerator
         private SplitContainer splitContainerMain;
 
         /// <summary>
+        /// Strip along the bottom of the window holding the login, test and exit buttons.
+        /// </summary>
+        private Panel panelButtons;
+
+        /// <summary>
         /// Builds the window: menu, server grid with its buttons, the load details tab and the
         /// profiles tab. Stop, Save and every profile Edit/Delete button start disabled; the
         /// handlers enable them as tests run or selections change. The performance snapshot timer
@@ -52,6 +57,7 @@ namespace ConnectionNetworkingTrafficGenerator
             this.toolStripMenuItem3 = new ToolStripSeparator();
             this.aboutToolStripMenuItem = new ToolStripMenuItem();
             this.splitContainerMain = new SplitContainer();
+            this.panelButtons = new Panel();
             this.gridNodes = new CustomDataGridView();
             this.buttonStartLoginProcess = new Button();
             this.buttonStartAllTests = new Button();
@@ -311,6 +317,7 @@ namespace ConnectionNetworkingTrafficGenerator
             this.splitContainerMain.Panel1.SuspendLayout();
             this.splitContainerMain.Panel2.SuspendLayout();
             this.splitContainerMain.SuspendLayout();
+            this.panelButtons.SuspendLayout();
             ((ISupportInitialize)(this.gridNodes)).BeginInit();
             this.tabControlMain.SuspendLayout();
             this.tabDirectoryLoadDetails.SuspendLayout();
@@ -432,17 +439,26 @@ namespace ConnectionNetworkingTrafficGenerator
             this.splitContainerMain.Dock = DockStyle.Fill;
             this.splitContainerMain.Location = new Point(0, 24);
             this.splitContainerMain.Name = "splitContainerMain";
+            // The grid sizes itself to its rows and columns once bound (UpdateGridDisplay sets
+            // AutoSize), so the panel scrolls when it outgrows the left half.
+            this.splitContainerMain.Panel1.AutoScroll = true;
             this.splitContainerMain.Panel1.Controls.Add(this.gridNodes);
-            this.splitContainerMain.Panel1.Controls.Add(this.buttonStartLoginProcess);
-            this.splitContainerMain.Panel1.Controls.Add(this.buttonStartAllTests);
-            this.splitContainerMain.Panel1.Controls.Add(this.buttonStopAllTests);
-            this.splitContainerMain.Panel1.Controls.Add(this.buttonExit);
-            // The bottom padding keeps the docked grid clear of the buttons below it.
-            this.splitContainerMain.Panel1.Padding = new Padding(6, 6, 0, 48);
             this.splitContainerMain.Panel2.Controls.Add(this.tabControlMain);
-            this.splitContainerMain.Size = new Size(1250, 756);
+            this.splitContainerMain.Size = new Size(1250, 708);
             this.splitContainerMain.SplitterDistance = 620;
             this.splitContainerMain.TabIndex = 1;
+            // 
+            // panelButtons
+            // 
+            this.panelButtons.Controls.Add(this.buttonStartLoginProcess);
+            this.panelButtons.Controls.Add(this.buttonStartAllTests);
+            this.panelButtons.Controls.Add(this.buttonStopAllTests);
+            this.panelButtons.Controls.Add(this.buttonExit);
+            this.panelButtons.Dock = DockStyle.Bottom;
+            this.panelButtons.Location = new Point(0, 732);
+            this.panelButtons.Name = "panelButtons";
+            this.panelButtons.Size = new Size(1250, 48);
+            this.panelButtons.TabIndex = 2;
             // 
             // gridNodes
             // 
@@ -454,7 +470,9 @@ namespace ConnectionNetworkingTrafficGenerator
             this.gridNodes.AutoGenerateColumns = true;
             this.gridNodes.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
             this.gridNodes.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            this.gridNodes.Dock = DockStyle.Fill;
+            this.gridNodes.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) 
+            | AnchorStyles.Left) 
+            | AnchorStyles.Right)));
             this.gridNodes.EditMode = DataGridViewEditMode.EditProgrammatically;
             this.gridNodes.Location = new Point(6, 6);
             this.gridNodes.MultiSelect = false;
@@ -462,14 +480,13 @@ namespace ConnectionNetworkingTrafficGenerator
             this.gridNodes.ReadOnly = true;
             this.gridNodes.RowHeadersVisible = false;
             this.gridNodes.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-            this.gridNodes.Size = new Size(614, 702);
+            this.gridNodes.Size = new Size(608, 696);
             this.gridNodes.TabIndex = 0;
             this.gridNodes.RowEnter += new DataGridViewCellEventHandler(this.GridNodes_RowEnter);
             // 
             // buttonStartLoginProcess
             // 
-            this.buttonStartLoginProcess.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
-            this.buttonStartLoginProcess.Location = new Point(6, 716);
+                        this.buttonStartLoginProcess.Location = new Point(6, 8);
             this.buttonStartLoginProcess.Name = "buttonStartLoginProcess";
             this.buttonStartLoginProcess.Size = new Size(140, 32);
             this.buttonStartLoginProcess.TabIndex = 1;
@@ -479,8 +496,7 @@ namespace ConnectionNetworkingTrafficGenerator
             // 
             // buttonStartAllTests
             // 
-            this.buttonStartAllTests.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
-            this.buttonStartAllTests.Location = new Point(152, 716);
+                        this.buttonStartAllTests.Location = new Point(152, 8);
             this.buttonStartAllTests.Name = "buttonStartAllTests";
             this.buttonStartAllTests.Size = new Size(120, 32);
             this.buttonStartAllTests.TabIndex = 2;
@@ -491,9 +507,8 @@ namespace ConnectionNetworkingTrafficGenerator
             // buttonStopAllTests
             // 
             // Starts disabled: no test runs until Start All Tests is pressed.
-            this.buttonStopAllTests.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
-            this.buttonStopAllTests.Enabled = false;
-            this.buttonStopAllTests.Location = new Point(278, 716);
+                        this.buttonStopAllTests.Enabled = false;
+            this.buttonStopAllTests.Location = new Point(278, 8);
             this.buttonStopAllTests.Name = "buttonStopAllTests";
             this.buttonStopAllTests.Size = new Size(120, 32);
             this.buttonStopAllTests.TabIndex = 3;
@@ -503,8 +518,8 @@ namespace ConnectionNetworkingTrafficGenerator
             // 
             // buttonExit
             // 
-            this.buttonExit.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
-            this.buttonExit.Location = new Point(530, 716);
+            this.buttonExit.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
+            this.buttonExit.Location = new Point(1154, 8);
             this.buttonExit.Name = "buttonExit";
             this.buttonExit.Size = new Size(84, 32);
             this.buttonExit.TabIndex = 4;
@@ -520,7 +535,7 @@ namespace ConnectionNetworkingTrafficGenerator
             this.tabControlMain.Location = new Point(0, 0);
             this.tabControlMain.Name = "tabControlMain";
             this.tabControlMain.SelectedIndex = 0;
-            this.tabControlMain.Size = new Size(626, 756);
+            this.tabControlMain.Size = new Size(626, 708);
             this.tabControlMain.TabIndex = 0;
             // 
             // tabDirectoryLoadDetails
@@ -530,7 +545,7 @@ namespace ConnectionNetworkingTrafficGenerator
             this.tabDirectoryLoadDetails.Location = new Point(4, 22);
             this.tabDirectoryLoadDetails.Name = "tabDirectoryLoadDetails";
             this.tabDirectoryLoadDetails.Padding = new Padding(3);
-            this.tabDirectoryLoadDetails.Size = new Size(618, 730);
+            this.tabDirectoryLoadDetails.Size = new Size(618, 682);
             this.tabDirectoryLoadDetails.TabIndex = 0;
             this.tabDirectoryLoadDetails.Text = "Directory Load Details";
             this.tabDirectoryLoadDetails.UseVisualStyleBackColor = true;
@@ -562,7 +577,7 @@ namespace ConnectionNetworkingTrafficGenerator
             this.flowLayoutPanelDirectoryLoadDetails.FlowDirection = FlowDirection.TopDown;
             this.flowLayoutPanelDirectoryLoadDetails.Location = new Point(3, 27);
             this.flowLayoutPanelDirectoryLoadDetails.Name = "flowLayoutPanelDirectoryLoadDetails";
-            this.flowLayoutPanelDirectoryLoadDetails.Size = new Size(612, 700);
+            this.flowLayoutPanelDirectoryLoadDetails.Size = new Size(612, 652);
             this.flowLayoutPanelDirectoryLoadDetails.TabIndex = 1;
             this.flowLayoutPanelDirectoryLoadDetails.WrapContents = false;
             // 
@@ -677,7 +692,7 @@ namespace ConnectionNetworkingTrafficGenerator
             this.tabProfiles.Location = new Point(4, 22);
             this.tabProfiles.Name = "tabProfiles";
             this.tabProfiles.Padding = new Padding(3);
-            this.tabProfiles.Size = new Size(618, 730);
+            this.tabProfiles.Size = new Size(618, 682);
             this.tabProfiles.TabIndex = 1;
             this.tabProfiles.Text = "Profiles";
             this.tabProfiles.UseVisualStyleBackColor = true;
@@ -880,6 +895,7 @@ namespace ConnectionNetworkingTrafficGenerator
             this.AutoScaleMode = AutoScaleMode.Font;
             this.ClientSize = new Size(1250, 780);
             this.Controls.Add(this.splitContainerMain);
+            this.Controls.Add(this.panelButtons);
             this.Controls.Add(this.menuStripMain);
             this.MainMenuStrip = this.menuStripMain;
             this.MinimumSize = new Size(900, 600);
@@ -894,6 +910,7 @@ namespace ConnectionNetworkingTrafficGenerator
             this.splitContainerMain.Panel2.ResumeLayout(false);
             ((ISupportInitialize)(this.splitContainerMain)).EndInit();
             this.splitContainerMain.ResumeLayout(false);
+            this.panelButtons.ResumeLayout(false);
             ((ISupportInitialize)(this.gridNodes)).EndInit();
             this.tabControlMain.ResumeLayout(false);
             this.tabDirectoryLoadDetails.ResumeLayout(false);

@@ -214,7 +214,7 @@ namespace ConnectionNetworkingTrafficGenerator {
             // The extension is free only when no contact at this location already has this exact
             // alias.
             string sql = "SELECT COUNT(*) FROM vw_ContactSearch WHERE LocationObjectId=? AND Alias=?";
-            string alias = String.Format("AutoDirContact_{0}_{1}", GlobalItems.CurrentConnectionServer.DatabaseServerIpAddress, pExtension);
+            string alias = String.Format("AutoDirContact_{0}_{1}", ConnectionTarget.ServerIpAddress, pExtension);
             return ConnectionTarget.ConnectionServer.DatabaseFunctions.GetCount(sql, ConnectionTarget.ConnectionServer.PrimaryLocationObjectId, alias) == 0;
         }
 

@@ -23,6 +23,19 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
 
         static StandInEnvironment()
         {
+            // The engines join file names straight onto the program folder, which the program
+            // gets with a trailing separator and the test host without one: the sound files are
+            // put where that joined name points.
+            string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            if (!baseDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()))
+            {
+                Directory.CreateDirectory(baseDirectory + "WAVFiles");
+                foreach (string wavFile in Directory.GetFiles(Path.Combine(baseDirectory, "WAVFiles")))
+                {
+                    File.Copy(wavFile, Path.Combine(baseDirectory + "WAVFiles", Path.GetFileName(wavFile)), true);
+                }
+            }
+
             string folder = Path.Combine(Path.GetTempPath(), "TrafficGeneratorTests_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             SettingsSqliteDatabaseFunctions.DatabaseFilePath = Path.Combine(folder, "Settings.sqlite");
@@ -54,6 +67,41 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
                 Thread.Sleep(50);
             }
             return server;
+        }
+
+        /// <summary>
+        /// A node on a logged-in server, as the main window builds it.
+        /// </summary>
+        public static NetworkNode Node(string pAddress)
+        {
+            return new NetworkNode(Login(pAddress));
+        }
+
+        /// <summary>
+        /// A new job recorded in the settings database, as Start All Tests records one.
+        /// </summary>
+        public static string NewJob()
+        {
+            string jobId;
+            Assert.True(SqliteDatabaseFunctions.AddNewLoadJob(out jobId, "", "", "", "", "", "", ""));
+            return jobId;
+        }
+
+        /// <summary>
+        /// Waits up to pSeconds for pCondition; returns whether it came true.
+        /// </summary>
+        public static bool WaitFor(Func<bool> pCondition, int pSeconds = 20)
+        {
+            DateTime end = DateTime.Now.AddSeconds(pSeconds);
+            while (!pCondition())
+            {
+                if (DateTime.Now > end)
+                {
+                    return false;
+                }
+                Thread.Sleep(50);
+            }
+            return true;
         }
     }
 }
