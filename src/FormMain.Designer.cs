@@ -437,10 +437,13 @@ namespace ConnectionNetworkingTrafficGenerator
             // splitContainerMain
             // 
             this.splitContainerMain.Dock = DockStyle.Fill;
+            // The details tab keeps its width; a wider window shows more of the grid.
+            this.splitContainerMain.FixedPanel = FixedPanel.Panel2;
             this.splitContainerMain.Location = new Point(0, 24);
             this.splitContainerMain.Name = "splitContainerMain";
             // The grid sizes itself to its rows and columns once bound (UpdateGridDisplay sets
-            // AutoSize), so the panel scrolls when it outgrows the left half.
+            // AutoSize), so it is neither docked nor anchored and the panel scrolls when the grid
+            // outgrows the left half.
             this.splitContainerMain.Panel1.AutoScroll = true;
             this.splitContainerMain.Panel1.Controls.Add(this.gridNodes);
             this.splitContainerMain.Panel2.Controls.Add(this.tabControlMain);
@@ -470,9 +473,6 @@ namespace ConnectionNetworkingTrafficGenerator
             this.gridNodes.AutoGenerateColumns = true;
             this.gridNodes.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
             this.gridNodes.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            this.gridNodes.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) 
-            | AnchorStyles.Left) 
-            | AnchorStyles.Right)));
             this.gridNodes.EditMode = DataGridViewEditMode.EditProgrammatically;
             this.gridNodes.Location = new Point(6, 6);
             this.gridNodes.MultiSelect = false;
@@ -486,7 +486,7 @@ namespace ConnectionNetworkingTrafficGenerator
             // 
             // buttonStartLoginProcess
             // 
-                        this.buttonStartLoginProcess.Location = new Point(6, 8);
+            this.buttonStartLoginProcess.Location = new Point(6, 8);
             this.buttonStartLoginProcess.Name = "buttonStartLoginProcess";
             this.buttonStartLoginProcess.Size = new Size(140, 32);
             this.buttonStartLoginProcess.TabIndex = 1;
@@ -496,7 +496,7 @@ namespace ConnectionNetworkingTrafficGenerator
             // 
             // buttonStartAllTests
             // 
-                        this.buttonStartAllTests.Location = new Point(152, 8);
+            this.buttonStartAllTests.Location = new Point(152, 8);
             this.buttonStartAllTests.Name = "buttonStartAllTests";
             this.buttonStartAllTests.Size = new Size(120, 32);
             this.buttonStartAllTests.TabIndex = 2;
@@ -507,7 +507,7 @@ namespace ConnectionNetworkingTrafficGenerator
             // buttonStopAllTests
             // 
             // Starts disabled: no test runs until Start All Tests is pressed.
-                        this.buttonStopAllTests.Enabled = false;
+            this.buttonStopAllTests.Enabled = false;
             this.buttonStopAllTests.Location = new Point(278, 8);
             this.buttonStopAllTests.Name = "buttonStopAllTests";
             this.buttonStopAllTests.Size = new Size(120, 32);

@@ -42,7 +42,7 @@ namespace ConnectionNetworkingTrafficGenerator
             // 
             // labelSplash
             // 
-            this.labelSplash.BorderStyle = BorderStyle.FixedSingle;
+            this.labelSplash.BackColor = Color.White;
             this.labelSplash.Dock = DockStyle.Fill;
             this.labelSplash.Font = new Font("Microsoft Sans Serif", 12F, FontStyle.Bold);
             this.labelSplash.Name = "labelSplash";
@@ -54,12 +54,14 @@ namespace ConnectionNetworkingTrafficGenerator
             // 
             this.AutoScaleDimensions = new SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.BackColor = Color.White;
+            // The gray form around the white label shows as a 2-pixel frame.
+            this.BackColor = Color.Gray;
             this.ClientSize = new Size(320, 90);
             this.ControlBox = false;
             this.Controls.Add(this.labelSplash);
             this.FormBorderStyle = FormBorderStyle.None;
             this.Name = "FrmSplashScreen";
+            this.Padding = new Padding(2);
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterParent;
             this.Text = "Please wait";

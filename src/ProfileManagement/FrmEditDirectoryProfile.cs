@@ -298,7 +298,7 @@ namespace ConnectionNetworkingTrafficGenerator.ProfileManagement
             this.labelObjectsToDeleteHint.Location = new Point(286, 171);
             this.labelObjectsToDeleteHint.Name = "labelObjectsToDeleteHint";
             this.labelObjectsToDeleteHint.TabIndex = 14;
-            this.labelObjectsToDeleteHint.Text = "(0 = stop creating, -1 = delete all)";
+            this.labelObjectsToDeleteHint.Text = "(0 = stop creating, -1 = delete all and end)";
             // 
             // labelRunForMinutes
             // 

@@ -21,6 +21,20 @@ namespace ConnectionNetworkingTrafficGenerator.Properties
             get { return _defaultInstance; }
         }
 
+        /// <summary>
+        /// Mono's settings provider writes a setting that still holds its default as an empty
+        /// value, which reads back as "" on the next start. Every setting is therefore assigned its
+        /// current value first, so all of them are written out.
+        /// </summary>
+        public override void Save()
+        {
+            foreach (SettingsProperty property in Properties)
+            {
+                this[property.Name] = this[property.Name];
+            }
+            base.Save();
+        }
+
         #region Window Geometry
 
         /// <summary>

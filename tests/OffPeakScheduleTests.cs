@@ -1,0 +1,44 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ConnectionNetworkingTrafficGenerator.Tests
+{
+    /// <summary>
+    /// FormMain.AreWeInOffPeakTime, which the engines ask every 30 s whether to run their
+    /// off-peak profiles, read from the window's off-peak check box and time pickers.
+    /// </summary>
+    public class OffPeakScheduleTests
+    {
+        private static T Control<T>(FormMain pForm, string pName)
+        {
+            return (T)typeof(FormMain).GetField(pName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pForm);
+        }
+
+        private static bool InOffPeak(FormMain pForm, bool pUseSchedule, int pStartMinutesFromNow, int pEndMinutesFromNow)
+        {
+            Control<CheckBox>(pForm, "checkUseOffPeakSchedules").Checked = pUseSchedule;
+            Control<DateTimePicker>(pForm, "timeOffPeakStart").Value = DateTime.Now.AddMinutes(pStartMinutesFromNow);
+            Control<DateTimePicker>(pForm, "timeOffPeakEnd").Value = DateTime.Now.AddMinutes(pEndMinutesFromNow);
+            return pForm.AreWeInOffPeakTime();
+        }
+
+        [Fact]
+        public void OffPeakInsideOutsideAndAcrossMidnight()
+        {
+            StandInEnvironment.Ready();
+            using (var form = new FormMain())
+            {
+                Assert.True(InOffPeak(form, true, -30, 30));
+                Assert.False(InOffPeak(form, true, 30, 60));
+                // A start later in the day than the end runs across midnight.
+                Assert.True(InOffPeak(form, true, -30, -60));
+                Assert.False(InOffPeak(form, true, 30, -30));
+                // Equal times, or the schedule switched off, mean no off-peak window.
+                Assert.False(InOffPeak(form, true, 0, 0));
+                Assert.False(InOffPeak(form, false, -30, 30));
+            }
+        }
+    }
+}
