@@ -40,5 +40,29 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
                 Assert.False(InOffPeak(form, false, -30, 30));
             }
         }
+
+        [Fact]
+        public void EnginesSwitchToOffPeakProfileInsideTheWindowAndBackAfter()
+        {
+            NetworkNode node = StandInEnvironment.Node("127.0.0.2");
+            var peak = new TrafficProfile { Name = "Peak partitions", CreatesPerHour = 60, MaxCount = 100, ObjectsToDeleteWhenMaxReached = 2 };
+            var offPeak = new TrafficProfile { Name = "Off-peak partitions", CreatesPerHour = 30, MaxCount = 100, ObjectsToDeleteWhenMaxReached = 2 };
+            node.SetDirectoryTrafficPartitionProfile(peak, offPeak, null, StandInEnvironment.NewJob());
+            TrafficEngine engine = node.PartitionTrafficEngine;
+            node.StartLoad();
+            MethodInfo checkForPeakSwitch = typeof(TrafficEngine).GetMethod("CheckForPeakSwitch", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            // The engines ask the main window, as its 30 s timer does.
+            InOffPeak(FormMain.Default, true, -30, 30);
+            checkForPeakSwitch.Invoke(engine, new object[] { null });
+            Assert.Equal("Off-peak partitions", engine.ActiveTrafficProfile.Name);
+            Assert.Equal(NodeTestingStatus.Running, engine.TestingStatus);
+
+            InOffPeak(FormMain.Default, true, 30, 60);
+            checkForPeakSwitch.Invoke(engine, new object[] { null });
+            Assert.Equal("Peak partitions", engine.ActiveTrafficProfile.Name);
+            Assert.Equal(NodeTestingStatus.Running, engine.TestingStatus);
+            node.StopLoad();
+        }
     }
 }
