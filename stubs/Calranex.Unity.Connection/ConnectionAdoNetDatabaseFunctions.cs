@@ -68,9 +68,10 @@ namespace Calranex.Unity.Connection
         {
             _connection = pConnection;
             _locationObjectId = pLocationObjectId;
-            using (SQLiteCommand command = StandInNetwork.NewCommand(_connection, string.Format(
-                "CREATE TEMP VIEW vw_Subscriber AS SELECT * FROM main.tbl_Subscriber WHERE LocationObjectId='{0}'",
-                pLocationObjectId.Replace("'", "''")), null))
+            using (SQLiteCommand command = StandInNetwork.NewCommand(_connection,
+                "CREATE TEMP TABLE Session (LocationObjectId TEXT); INSERT INTO temp.Session VALUES (?); " +
+                "CREATE TEMP VIEW vw_Subscriber AS SELECT * FROM main.tbl_Subscriber WHERE LocationObjectId=(SELECT LocationObjectId FROM temp.Session)",
+                new object[] { pLocationObjectId }))
             {
                 command.ExecuteNonQuery();
             }

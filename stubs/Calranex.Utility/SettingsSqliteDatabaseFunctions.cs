@@ -157,10 +157,7 @@ namespace Calranex.Utility
         /// </summary>
         public static bool DoesTableExist(string pTableName)
         {
-            DataTable dt;
-            FillDataTable(string.Format("SELECT name FROM sqlite_master WHERE type='table' AND name='{0}'",
-                pTableName.QuerySafe()), out dt);
-            return dt.Rows.Count > 0;
+            return CountByName("SELECT COUNT(*) FROM sqlite_master WHERE type='table' AND name=@Table", pTableName, "") > 0;
         }
 
         /// <summary>
@@ -176,16 +173,23 @@ namespace Calranex.Utility
         /// </summary>
         public static bool DoesColumnExists(string pTableName, string pColumnName)
         {
-            DataTable dt;
-            FillDataTable(string.Format("PRAGMA table_info('{0}')", pTableName.QuerySafe()), out dt);
-            foreach (DataRow row in dt.Rows)
+            return CountByName("SELECT COUNT(*) FROM pragma_table_info(@Table) WHERE name=@Column COLLATE NOCASE", pTableName, pColumnName) > 0;
+        }
+
+        /// <summary>
+        /// Runs a count query with the table and column names bound as @Table and @Column.
+        /// </summary>
+        private static long CountByName(string pSql, string pTableName, string pColumnName)
+        {
+            lock (_lockObject)
             {
-                if (string.Equals(row["name"].ToString(), pColumnName, StringComparison.OrdinalIgnoreCase))
+                using (SQLiteCommand command = new SQLiteCommand(pSql, SqliteConnection))
                 {
-                    return true;
+                    command.Parameters.AddWithValue("@Table", pTableName);
+                    command.Parameters.AddWithValue("@Column", pColumnName);
+                    return Convert.ToInt64(command.ExecuteScalar());
                 }
             }
-            return false;
         }
 
         /// <summary>
