@@ -178,7 +178,7 @@ namespace ConnectionNetworkingTrafficGenerator
             {
                 // Opens the file with its associated program. If that throws, Notepad is used
                 // instead, and a failure there is not caught.
-                Process.Start(logFile);
+                GlobalItems.OpenWithDesktop(logFile);
             }
             catch
             {
@@ -362,7 +362,7 @@ namespace ConnectionNetworkingTrafficGenerator
 
             //build XML
             var x = new XmlSerializer(jobView.GetType());
-            string fileName = Directory.GetParent(Logger.CurrentLogFileName) + "\\MALLET_JobHistory_" + DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + "_" + jobId + ".xml";
+            string fileName = Path.Combine(Directory.GetParent(Logger.CurrentLogFileName).ToString(), "MALLET_JobHistory_" + DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + "_" + jobId + ".xml");
             using (var writer = new StreamWriter(fileName))
             {
                 x.Serialize(writer, jobView);
@@ -372,7 +372,7 @@ namespace ConnectionNetworkingTrafficGenerator
             {
                 try
                 {
-                    Process.Start(fileName);
+                    GlobalItems.OpenWithDesktop(fileName);
                 }
                 catch
                 {
@@ -404,7 +404,7 @@ namespace ConnectionNetworkingTrafficGenerator
             //build JSON
             var x = new JavaScriptSerializer();
             string j = x.Serialize(jobView);
-            string fileName = Directory.GetParent(Logger.CurrentLogFileName) + "\\MALLET_JobHistory_" + DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + "_" + jobId + ".json";
+            string fileName = Path.Combine(Directory.GetParent(Logger.CurrentLogFileName).ToString(), "MALLET_JobHistory_" + DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + "_" + jobId + ".json");
             using (var writer = new StreamWriter(fileName))
             {
                 writer.Write(j);
@@ -414,7 +414,7 @@ namespace ConnectionNetworkingTrafficGenerator
             {
                 try
                 {
-                    Process.Start(fileName);
+                    GlobalItems.OpenWithDesktop(fileName);
                 }
                 catch
                 {

@@ -249,12 +249,12 @@ namespace ConnectionNetworkingTrafficGenerator
         {
             // Pending log entries are flushed so the opened file shows everything logged so far.
             Logger.FlushLogging();
-            Process.Start(Logger.CurrentLogFileName);
+            GlobalItems.OpenWithDesktop(Logger.CurrentLogFileName);
         }
 
         private void ViewLogFolderToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Process.Start(
+            GlobalItems.OpenWithDesktop(
                 Directory.GetParent(Logger.CurrentLogFileName)
                     .ToString());
         }

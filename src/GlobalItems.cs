@@ -51,17 +51,17 @@ namespace ConnectionNetworkingTrafficGenerator
         internal static void OpenHelpFile()
         {
             // the help file is stored in the install directory under a folder called help
-            string vHelpFileName = Directory.GetParent(Application.ExecutablePath) + @"\Help\MALLET.htm";
+            string vHelpFileName = Path.Combine(Directory.GetParent(Application.ExecutablePath).ToString(), "Help", "MALLET.htm");
 
             // check we have the file
             if (File.Exists(vHelpFileName))
             {
-                // Process.Start opens the file with the program associated with .htm files; the
+                // OpenWithDesktop opens the file with the program associated with .htm files; the
                 // errors caught here are reported in a message box instead of thrown.
                 try
                 {
                     // open the help file
-                    System.Diagnostics.Process.Start(vHelpFileName);
+                    OpenWithDesktop(vHelpFileName);
                 }
                 catch (FileNotFoundException)
                 {
@@ -80,6 +80,19 @@ namespace ConnectionNetworkingTrafficGenerator
             {
                 MessageBox.Show("Help file not found under install directory");
             }
+        }
+
+        // method to open a file or folder with the program the desktop associates with it
+        internal static void OpenWithDesktop(string pPath)
+        {
+            // Mono's shell execute does not hand documents to the desktop opener, so on Linux
+            // xdg-open is started with the path.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                System.Diagnostics.Process.Start("xdg-open", "\"" + pPath + "\"");
+                return;
+            }
+            System.Diagnostics.Process.Start(pPath);
         }
 
         /// <summary>

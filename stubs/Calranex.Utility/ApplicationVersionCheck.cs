@@ -67,7 +67,8 @@ namespace Calranex.Utility
             }
 
             Version announced = new Version(match.Groups[1].Value);
-            Version running = Assembly.GetEntryAssembly().GetName().Version;
+            // A host that is not the program (a test runner) has no entry assembly: the caller's is used.
+            Version running = (Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly()).GetName().Version;
             bool isNewer = announced > running;
             if (isNewer)
             {
