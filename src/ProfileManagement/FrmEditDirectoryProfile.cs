@@ -59,9 +59,10 @@ namespace ConnectionNetworkingTrafficGenerator.ProfileManagement
 
         /// <summary>
         /// Reads a whole number of 0 or more from pTextBox. On bad input tells the user which
-        /// field (named by pLabel) is wrong, puts the focus there and returns false.
+        /// field (named by pLabel) is wrong, puts the focus there and returns false. Both profile
+        /// editors use it.
         /// </summary>
-        private static bool ReadUInt(TextBox pTextBox, Label pLabel, out uint pValue)
+        internal static bool ReadUInt(TextBox pTextBox, Label pLabel, out uint pValue)
         {
             if (uint.TryParse(pTextBox.Text.Trim(), out pValue))
                 return true;

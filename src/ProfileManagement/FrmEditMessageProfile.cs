@@ -56,26 +56,6 @@ namespace ConnectionNetworkingTrafficGenerator.ProfileManagement
 
         #endregion
 
-        #region Private Methods
-
-        /// <summary>
-        /// Reads a whole number of 0 or more from pTextBox. On bad input tells the user which
-        /// field (named by pLabel) is wrong, puts the focus there and returns false.
-        /// </summary>
-        private static bool ReadUInt(TextBox pTextBox, Label pLabel, out uint pValue)
-        {
-            if (uint.TryParse(pTextBox.Text.Trim(), out pValue))
-                return true;
-
-            MessageBox.Show(pLabel.Text.TrimEnd(':') + " must be a whole number of 0 or more.", "Invalid value",
-                            MessageBoxButtons.OK, MessageBoxIcon.Warning);
-            pTextBox.Focus();
-            pTextBox.SelectAll();
-            return false;
-        }
-
-        #endregion
-
         #region Event Handling
 
         /// <summary>
@@ -92,14 +72,14 @@ namespace ConnectionNetworkingTrafficGenerator.ProfileManagement
 
             uint smallSendsToUser, largeSendsToUser, smallSendsToList, largeSendsToList;
             uint maxMessageCount, localUsersToCreate, localListsToCreate, runForMinutes;
-            if (!ReadUInt(textSmallSendsToUserPerHour, labelSmallSendsToUserPerHour, out smallSendsToUser) ||
-                !ReadUInt(textLargeSendsToUserPerHour, labelLargeSendsToUserPerHour, out largeSendsToUser) ||
-                !ReadUInt(textSmallSendsToListPerHour, labelSmallSendsToListPerHour, out smallSendsToList) ||
-                !ReadUInt(textLargeSendsToListPerHour, labelLargeSendsToListPerHour, out largeSendsToList) ||
-                !ReadUInt(textMaxMessageCount, labelMaxMessageCount, out maxMessageCount) ||
-                !ReadUInt(textLocalTargetUsersToCreate, labelLocalTargetUsersToCreate, out localUsersToCreate) ||
-                !ReadUInt(textLocalTargetListsToCreate, labelLocalTargetListsToCreate, out localListsToCreate) ||
-                !ReadUInt(textRunForMinutes, labelRunForMinutes, out runForMinutes))
+            if (!FrmEditDirectoryProfile.ReadUInt(textSmallSendsToUserPerHour, labelSmallSendsToUserPerHour, out smallSendsToUser) ||
+                !FrmEditDirectoryProfile.ReadUInt(textLargeSendsToUserPerHour, labelLargeSendsToUserPerHour, out largeSendsToUser) ||
+                !FrmEditDirectoryProfile.ReadUInt(textSmallSendsToListPerHour, labelSmallSendsToListPerHour, out smallSendsToList) ||
+                !FrmEditDirectoryProfile.ReadUInt(textLargeSendsToListPerHour, labelLargeSendsToListPerHour, out largeSendsToList) ||
+                !FrmEditDirectoryProfile.ReadUInt(textMaxMessageCount, labelMaxMessageCount, out maxMessageCount) ||
+                !FrmEditDirectoryProfile.ReadUInt(textLocalTargetUsersToCreate, labelLocalTargetUsersToCreate, out localUsersToCreate) ||
+                !FrmEditDirectoryProfile.ReadUInt(textLocalTargetListsToCreate, labelLocalTargetListsToCreate, out localListsToCreate) ||
+                !FrmEditDirectoryProfile.ReadUInt(textRunForMinutes, labelRunForMinutes, out runForMinutes))
             {
                 return;
             }
