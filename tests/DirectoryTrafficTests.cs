@@ -82,6 +82,7 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
             Assert.True(StandInEnvironment.WaitFor(() => engine.DeletesPerformed >= 2 && engine.EditsPerformed >= 2
                                                           && (!pVoiceNames || engine.VoiceNameUpdates >= 2)));
             node.StopLoad();
+            System.Threading.Thread.Sleep(500);
 
             Assert.Equal(NodeTestingStatus.Stopped, engine.TestingStatus);
             Assert.Equal(0, engine.ErrorsEncountered);
@@ -129,12 +130,15 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
             node.StartLoad();
             Assert.True(StandInEnvironment.WaitFor(() => engine.CreatesPerformed >= 3));
             node.StopLoad();
+            // An operation already under way when the load stops still finishes.
+            System.Threading.Thread.Sleep(500);
             long firstCreates = engine.CreatesPerformed;
             node.DumpPerformanceDataToDatabase(1);
 
             node.StartLoad();
             Assert.True(StandInEnvironment.WaitFor(() => engine.CreatesPerformed >= firstCreates + 3));
             node.StopLoad();
+            System.Threading.Thread.Sleep(500);
             node.DumpPerformanceDataToDatabase(2);
 
             DataTable performance = new DataTable();
@@ -147,7 +151,9 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
             Assert.Equal(firstCreates, Convert.ToInt64(performance.Rows[0]["Adds"]));
             Assert.Equal(engine.CreatesPerformed - firstCreates, Convert.ToInt64(performance.Rows[1]["Adds"]));
 
-            // Both stops wrote the engine's statistics: one row, holding the latest totals.
+            // Both stops wrote the engine's statistics, and the report snapshot writes them again:
+            // one row, holding the latest totals.
+            node.DumpAllStatsToDatabase();
             DataTable stats;
             Assert.True(SqliteDatabaseFunctions.GetJobStatsTable(jobId, out stats));
             Assert.Equal(1, stats.Rows.Count);

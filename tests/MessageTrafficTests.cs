@@ -54,6 +54,8 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
             {
                 node.StopLoad();
             }
+            // A send already under way when the load stops still finishes.
+            System.Threading.Thread.Sleep(500);
 
             long received = 0;
             foreach (NetworkNode node in nodes)
