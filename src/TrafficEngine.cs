@@ -111,6 +111,10 @@ namespace ConnectionNetworkingTrafficGenerator
         /// Timer used to check if the profile should be swtiched from peak to off peak and off peak to peak
         /// </summary>
         private Timer _checkForPeakSwitch;
+        /// <summary>
+        /// The one consumer of the task queue, started by the first StartLoad
+        /// </summary>
+        private System.Threading.Tasks.Task _queueConsumer;
 
        #endregion Fields 
 
@@ -370,9 +374,11 @@ namespace ConnectionNetworkingTrafficGenerator
 
             CreateTimersFromProfile();
 
-            /// start processing threads to process incoming requests from timer thread.
+            /// start the processing thread for incoming requests from timer thread, unless the
+            /// engine's one processing thread is still running from an earlier start.
             ///
-            System.Threading.Tasks.Task.Factory.StartNew(() =>
+            if (_queueConsumer == null || _queueConsumer.IsCompleted)
+                _queueConsumer = System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 try
                 {
@@ -435,8 +441,8 @@ namespace ConnectionNetworkingTrafficGenerator
                 {
                     Task result;
                     // Drains pending jobs without completing the collection. The consumer loop
-                    // started by StartLoad stays blocked on the same queue, so a later StartLoad
-                    // adds a second consumer alongside it.
+                    // started by StartLoad stays blocked on the same queue, and a later StartLoad
+                    // keeps it as the queue's only consumer.
                     while (_taskQueue.TryTake(out result))
                     {
                     }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -50,19 +52,62 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
             node.SetDirectoryTrafficPartitionProfile(peak, offPeak, null, StandInEnvironment.NewJob());
             TrafficEngine engine = node.PartitionTrafficEngine;
             node.StartLoad();
+            // Creates queued faster than they are made: one engine must still make them one at a time.
+            var busy = new TrafficProfile { Name = "Busy", CreatesPerHour = 36000, MaxCount = 100 };
+            var probe = new SlowCreateEngine(node, busy, busy);
+            probe.StartLoad();
             MethodInfo checkForPeakSwitch = typeof(TrafficEngine).GetMethod("CheckForPeakSwitch", BindingFlags.NonPublic | BindingFlags.Instance);
 
             // The engines ask the main window, as its 30 s timer does.
             InOffPeak(FormMain.Default, true, -30, 30);
             checkForPeakSwitch.Invoke(engine, new object[] { null });
+            checkForPeakSwitch.Invoke(probe, new object[] { null });
             Assert.Equal("Off-peak partitions", engine.ActiveTrafficProfile.Name);
             Assert.Equal(NodeTestingStatus.Running, engine.TestingStatus);
+            Thread.Sleep(1000);
 
             InOffPeak(FormMain.Default, true, 30, 60);
             checkForPeakSwitch.Invoke(engine, new object[] { null });
+            checkForPeakSwitch.Invoke(probe, new object[] { null });
             Assert.Equal("Peak partitions", engine.ActiveTrafficProfile.Name);
             Assert.Equal(NodeTestingStatus.Running, engine.TestingStatus);
+            Thread.Sleep(1000);
+            probe.TerminateLoad();
             node.StopLoad();
+            Assert.True(probe.CreatesPerformed > 1, "creates " + probe.CreatesPerformed + " errors " + probe.CreateErrors);
+            Assert.False(probe.Overlapped, "two creates of one engine ran at once after a switch");
+        }
+
+        /// <summary>
+        /// An engine whose creates take longer than its create interval and that notes whether two
+        /// of them ever ran at the same time.
+        /// </summary>
+        private class SlowCreateEngine : TrafficEngine
+        {
+            private int _creating;
+            public bool Overlapped;
+
+            public SlowCreateEngine(NetworkNode pNode, TrafficProfile pPeak, TrafficProfile pOffPeak)
+                : base(pNode, pPeak, pOffPeak, null, "SlowCreateEngine", StandInEnvironment.NewJob())
+            {
+            }
+
+            protected override bool CreateNewObject(string pExtension)
+            {
+                Overlapped |= Interlocked.Increment(ref _creating) > 1;
+                Thread.Sleep(250);
+                Interlocked.Decrement(ref _creating);
+                return true;
+            }
+
+            protected override bool MaxObjectCountReached() { return false; }
+            protected override bool EditObject(bool pOldestFirst) { return true; }
+            protected override bool EditVoiceName(bool pOldestFirst) { return true; }
+            protected override bool VoiceNameSupported() { return false; }
+            protected override bool DeleteObject(string pObjectId) { return true; }
+            protected override List<string> GetListOfObjectsToDelete(int pObjectsToDelete, bool pOldestFirst = true) { return new List<string>(); }
+            protected override bool IsExtensionAvailableForUse(long pExtension) { return true; }
+            protected override string GetNextAvailableExtensionForUse() { return "1"; }
         }
     }
 }
