@@ -573,7 +573,7 @@ namespace ConnectionNetworkingTrafficGenerator
                 profile.ClearUnaddressedMessagesMailboxAtStartup = bool.Parse(dr["ClearUnaddressedMessagesMailboxAtStartup"].ToString());
                 profile.LargeSendsToUserPerHour = int.Parse(dr["LargeSendsToUserPerHour"].ToString());
                 profile.SmallSendsToUserPerHour = int.Parse(dr["SmallSendsToUserPerHour"].ToString());
-                                
+                profile.LocalTargetUsersToCreate = int.Parse(dr["LocalTargetUsersToCreate"].ToString());
                 profile.MaxMessageCount = int.Parse(dr["MaxMessageCount"].ToString());                
                 profile.RunForMinutes = int.Parse(dr["RunForMinutes"].ToString());
             }

@@ -193,9 +193,9 @@ CREATE VIEW vw_Message AS
 INSERT INTO tbl_DbLogin VALUES ('standin', 'standin');
 
 INSERT INTO vw_LocationVms (ObjectId, DisplayName, ServerName, HostAddress, SmtpDomain, SystemVersion) VALUES
-    ('1a000000-0000-4000-8000-000000000001', 'cxn-alpha', 'cxn-alpha', '127.0.0.1', 'alpha.standin.test', '12.5.1.10000-1'),
-    ('1b000000-0000-4000-8000-000000000002', 'cxn-bravo', 'cxn-bravo', '127.0.0.2', 'bravo.standin.test', '12.5.1.10000-1'),
-    ('1c000000-0000-4000-8000-000000000003', 'cxn-charlie', 'cxn-charlie', '127.0.0.3', 'charlie.standin.test', '12.5.1.10000-1');
+    ('1a000000-0000-4000-8000-000000000001', 'cxn-alpha', 'cxn-alpha', '127.0.0.1', 'alpha.standin.test', '1.0.0.1'),
+    ('1b000000-0000-4000-8000-000000000002', 'cxn-bravo', 'cxn-bravo', '127.0.0.2', 'bravo.standin.test', '1.0.0.1'),
+    ('1c000000-0000-4000-8000-000000000003', 'cxn-charlie', 'cxn-charlie', '127.0.0.3', 'charlie.standin.test', '1.0.0.1');
 
 INSERT INTO vw_Partition VALUES
     ('2a000000-0000-4000-8000-000000000001', 'cxn-alpha Partition', 'Default partition', '1a000000-0000-4000-8000-000000000001'),
@@ -203,9 +203,9 @@ INSERT INTO vw_Partition VALUES
     ('2c000000-0000-4000-8000-000000000003', 'cxn-charlie Partition', 'Default partition', '1c000000-0000-4000-8000-000000000003');
 
 INSERT INTO vw_MailboxStoreMap VALUES
-    ('3a000000-0000-4000-8000-000000000001', 'Unity Messaging Database - 1', '1a000000-0000-4000-8000-000000000001'),
-    ('3b000000-0000-4000-8000-000000000002', 'Unity Messaging Database - 1', '1b000000-0000-4000-8000-000000000002'),
-    ('3c000000-0000-4000-8000-000000000003', 'Unity Messaging Database - 1', '1c000000-0000-4000-8000-000000000003');
+    ('3a000000-0000-4000-8000-000000000001', 'Stand-in mailbox store', '1a000000-0000-4000-8000-000000000001'),
+    ('3b000000-0000-4000-8000-000000000002', 'Stand-in mailbox store', '1b000000-0000-4000-8000-000000000002'),
+    ('3c000000-0000-4000-8000-000000000003', 'Stand-in mailbox store', '1c000000-0000-4000-8000-000000000003');
 
 INSERT INTO tbl_Template VALUES
     ('4a000000-0000-4000-8000-000000000001', 'voicemailusertemplate', 'user', '1a000000-0000-4000-8000-000000000001', '2a000000-0000-4000-8000-000000000001', '3a000000-0000-4000-8000-000000000001'),

@@ -93,9 +93,9 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
         /// <summary>
         /// A job recorded, given statistics for one engine on cxn-bravo and closed, as a run does.
         /// </summary>
-        private static string ClosedJob(int pCreates)
+        private static string ClosedJob(int pCreates, string pMessageProfileName = "")
         {
-            string jobId = StandInEnvironment.NewJob();
+            string jobId = StandInEnvironment.NewJob(pMessageProfileName);
             Assert.True(SqliteDatabaseFunctions.WriteJobStatistics(jobId, StandInEnvironment.Node("127.0.0.2"), "TrafficEngineUser", 0, pCreates, 2, 1, 0, 0, 0));
             Assert.True(SqliteDatabaseFunctions.UpdateLoadJob(jobId));
             return jobId;
@@ -167,11 +167,12 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
         }
 
         [Theory]
-        [InlineData("buttonExportToXml_Click", ".xml", "<Creates>5</Creates>")]
-        [InlineData("buttonExportToJson_Click", ".json", "\"Creates\":5")]
-        public void ExportWritesTheJobBesideTheLogAndOffersToOpenIt(string pHandler, string pExtension, string pStatsText)
+        [InlineData("buttonExportToXml_Click", ".xml", "<Creates>5</Creates>", "<LocalTargetUsersToCreate>3</LocalTargetUsersToCreate>")]
+        [InlineData("buttonExportToJson_Click", ".json", "\"Creates\":5", "\"LocalTargetUsersToCreate\":3")]
+        public void ExportWritesTheJobBesideTheLogAndOffersToOpenIt(string pHandler, string pExtension, string pStatsText, string pProfileText)
         {
-            string jobId = ClosedJob(5);
+            Assert.True(SqliteDatabaseFunctions.AddMessageProfile(new MessageProfile { Name = "Export mail", LocalTargetUsersToCreate = 3 }));
+            string jobId = ClosedJob(5, "Export mail");
             string folder = Path.GetDirectoryName(Logger.CurrentLogFileName);
             using (FormJobView window = JobWindow(jobId))
             {
@@ -182,6 +183,7 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
                 Assert.Contains(jobId, report);
                 Assert.Contains("cxn-bravo", report);
                 Assert.Contains(pStatsText, report);
+                Assert.Contains(pProfileText, report);
             }
         }
 

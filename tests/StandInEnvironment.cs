@@ -80,10 +80,10 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
         /// <summary>
         /// A new job recorded in the settings database, as Start All Tests records one.
         /// </summary>
-        public static string NewJob()
+        public static string NewJob(string pMessageProfileName = "")
         {
             string jobId;
-            Assert.True(SqliteDatabaseFunctions.AddNewLoadJob(out jobId, "", "", "", "", "", "", ""));
+            Assert.True(SqliteDatabaseFunctions.AddNewLoadJob(out jobId, pMessageProfileName, "", "", "", "", "", ""));
             return jobId;
         }
 
