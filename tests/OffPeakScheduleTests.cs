@@ -74,7 +74,7 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
             Thread.Sleep(1000);
             probe.TerminateLoad();
             node.StopLoad();
-            Assert.True(probe.CreatesPerformed > 1, "creates " + probe.CreatesPerformed + " errors " + probe.CreateErrors);
+            Assert.True(probe.CreatesPerformed > 1);
             Assert.False(probe.Overlapped, "two creates of one engine ran at once after a switch");
         }
 
