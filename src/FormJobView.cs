@@ -23,8 +23,8 @@ namespace ConnectionNetworkingTrafficGenerator
         #region Private Members
 
         /// <summary>
-        /// Handlers read the selected job as _jobHistoryTable.Rows[CurrentRow.Index], so grid rows
-        /// are taken to be in table order.
+        /// Handlers read the selected job from the current grid row's bound row, so a sorted grid
+        /// still gives the highlighted job.
         /// </summary>
         private DataTable _jobHistoryTable;
         private DataTable _jobStatsTable;
@@ -159,7 +159,7 @@ namespace ConnectionNetworkingTrafficGenerator
                 return;
             }
 
-            string logFile = _jobHistoryTable.Rows[gridJobHistory.CurrentRow.Index]["LogFilePath"].ToString();
+            string logFile = ((DataRowView)gridJobHistory.CurrentRow.DataBoundItem).Row["LogFilePath"].ToString();
 
             if (String.IsNullOrEmpty(logFile))
             {
@@ -210,8 +210,8 @@ namespace ConnectionNetworkingTrafficGenerator
 
             try
             {
-                // Reached when the current row index is outside the table.
-                dr = _jobHistoryTable.Rows[gridJobHistory.CurrentRow.Index];
+                // Throws when the current row is bound to no table row.
+                dr = ((DataRowView)gridJobHistory.CurrentRow.DataBoundItem).Row;
             }
             catch
             {
@@ -351,7 +351,7 @@ namespace ConnectionNetworkingTrafficGenerator
                 return;
             }
             
-            string jobId = _jobHistoryTable.Rows[gridJobHistory.CurrentRow.Index]["JobId"].ToString();
+            string jobId = ((DataRowView)gridJobHistory.CurrentRow.DataBoundItem).Row["JobId"].ToString();
             JobView jobView;
             // A failed build is only logged; the user gets no message.
             if (!BuildJobView(jobId, out jobView))
@@ -393,7 +393,7 @@ namespace ConnectionNetworkingTrafficGenerator
                 return;
             }
 
-            string jobId = _jobHistoryTable.Rows[gridJobHistory.CurrentRow.Index]["JobId"].ToString();
+            string jobId = ((DataRowView)gridJobHistory.CurrentRow.DataBoundItem).Row["JobId"].ToString();
             JobView jobView;
             if (!BuildJobView(jobId, out jobView))
             {
@@ -427,8 +427,8 @@ namespace ConnectionNetworkingTrafficGenerator
 
         /// <summary>
         /// Needs exactly one JobHistory row for the id; zero or several rows return false. pJobView
-        /// is always assigned, even on failure. Both times go through DateTime.Parse, so each must
-        /// hold a parseable date or the call throws.
+        /// is always assigned, even on failure. StartTime must hold a parseable date or the call
+        /// throws; a blank EndTime, as a running job has, is left at DateTime.MinValue.
         /// </summary>
         private bool BuildJobView(string pJobId, out JobView pJobView)
         {
@@ -457,7 +457,7 @@ namespace ConnectionNetworkingTrafficGenerator
 
             pJobView.JobId = pJobId;
             pJobView.StartTime = DateTime.Parse(dr["StartTime"].ToString());
-            pJobView.EndTime = DateTime.Parse(dr["EndTime"].ToString());
+            DateTime.TryParse(dr["EndTime"].ToString(), out pJobView.EndTime);
             // Each profile name column must be present. "{None}" means the job ran without that
             // profile.
             pJobView.UserDirectoryProfile = GetDirectoryProfile(dr["UserProfileName"].ToString());
@@ -650,7 +650,7 @@ namespace ConnectionNetworkingTrafficGenerator
             {
                 return;
             }
-            DataRow dr = _jobHistoryTable.Rows[gridJobHistory.CurrentRow.Index];
+            DataRow dr = ((DataRowView)gridJobHistory.CurrentRow.DataBoundItem).Row;
         }
 
         #endregion

@@ -141,6 +141,7 @@ namespace ConnectionNetworkingTrafficGenerator
             {
                 if ( System.Diagnostics.Debugger.IsAttached ) System.Diagnostics.Debugger.Break();
                 Logger.Log( "(error) getting new JobId in ButtonStartAllTests_Click" );
+                return;
             }
             CurrentJobId = LoadJobId;
             // Snapshot numbering restarts at zero for each new job.

@@ -342,10 +342,10 @@ namespace ConnectionNetworkingTrafficGenerator
 
             foreach (NetworkNode node in NetworkNodes.Values)
             {
-                // A node with no server or database functions ends the whole pass, so nodes after
-                // it are not paused on this tick.
+                // A node with no server or database functions is skipped; the nodes after it are
+                // still paused on this tick.
                 if (node.ConnectionServer == null || node.ConnectionServer.DatabaseFunctions == null)
-                    return;
+                    continue;
                 // Sets dirty read isolation on the session before the pause procedure runs.
                 node.ConnectionServer.DatabaseFunctions.FillDataTableBlocking(
                     "SET ISOLATION TO DIRTY READ", out dt, false);

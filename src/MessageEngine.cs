@@ -78,6 +78,11 @@ namespace ConnectionNetworkingTrafficGenerator
 
         private BlockingCollection<MessageTask> _taskQueue = new BlockingCollection<MessageTask>();
 
+        /// <summary>
+        /// The one consumer of the task queue, started by the first StartLoad
+        /// </summary>
+        private System.Threading.Tasks.Task _queueConsumer;
+
         private bool _terminatingLoad;
 
         private Action<NetworkNode> _operationUpdateCallback;
@@ -237,7 +242,8 @@ namespace ConnectionNetworkingTrafficGenerator
                 lmt.ObjectId = dr["ObjectId"].ToString();
                 lmt.SmtpAddress = dr["SMTPAddress"].ToString();
                 lmt.TargetType = MessageTaskTargetType.User;
-                _localMessagingTargets.Add(lmt);
+                lock (_localMessagingTargets)
+                    _localMessagingTargets.Add(lmt);
             }
             Logger.Log("Target message users created for server=" + ConnectionTarget.ServerName, true, true, false, false, false, false, false);
 
@@ -377,8 +383,10 @@ namespace ConnectionNetworkingTrafficGenerator
             CreateTimersFromProfile();
 
             // One consumer thread means database calls and counter updates from tasks never
-            // overlap each other.
-            System.Threading.Tasks.Task.Factory.StartNew(() =>
+            // overlap each other. A consumer still waiting on the queue from an earlier start
+            // stays the only one.
+            if (_queueConsumer == null || _queueConsumer.IsCompleted)
+                _queueConsumer = System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 //Now start consuming work off the queue
                 foreach (MessageTask task in _taskQueue.GetConsumingEnumerable())
@@ -641,7 +649,11 @@ namespace ConnectionNetworkingTrafficGenerator
             }
 
             MessageTask mt;
-            foreach (LocalMessageTarget lmt in _localMessagingTargets)
+            LocalMessageTarget[] localTargets;
+            // The consumer thread may still be filling the list.
+            lock (_localMessagingTargets)
+                localTargets = _localMessagingTargets.ToArray();
+            foreach (LocalMessageTarget lmt in localTargets)
             {
                 if (MaxMailboxSizeReached(lmt.MailboxObjectId))
                 {
@@ -795,9 +807,7 @@ namespace ConnectionNetworkingTrafficGenerator
             // Errors are cleared before each send so results from an earlier message are not
             // carried over.
             _voiceMessages.ClearErrors();
-            _voiceMessages.RestoreMessageGeneric(pTargetSmtpAddress, "", subject, false, false, false, false, "", DateTime.Now, new string[] { pPathToWavFile });
-
-            return true;
+            return _voiceMessages.RestoreMessageGeneric(pTargetSmtpAddress, "", subject, false, false, false, false, "", DateTime.Now, new string[] { pPathToWavFile });
         }
 
         private bool DoesAddressExistInDb(string pSmtpAddress)

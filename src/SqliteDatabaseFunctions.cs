@@ -474,12 +474,12 @@ namespace ConnectionNetworkingTrafficGenerator
 
                 try
                 {
-                    // This reader is never disposed. It stays open on the shared connection until
-                    // garbage collection.
-                    var reader=command.ExecuteReader();
-                    while (reader != null && reader.Read())
+                    using (var reader=command.ExecuteReader())
                     {
-                        profiles.Add(reader[0].ToString());
+                        while (reader != null && reader.Read())
+                        {
+                            profiles.Add(reader[0].ToString());
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -1216,11 +1216,12 @@ namespace ConnectionNetworkingTrafficGenerator
 
                 try
                 {
-                    // As in GetDirectoryProfileNames, this reader is not disposed.
-                    var reader=command.ExecuteReader();
-                    while (reader != null && reader.Read())
+                    using (var reader=command.ExecuteReader())
                     {
-                        profiles.Add(reader[0].ToString());
+                        while (reader != null && reader.Read())
+                        {
+                            profiles.Add(reader[0].ToString());
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -1810,44 +1811,54 @@ namespace ConnectionNetworkingTrafficGenerator
 
         /// <summary>
         /// This upserts one stats row keyed by job, target location and engine name. The count
-        /// query does not take the lock or check that the connection is open. The add or update
-        /// that follows takes the lock separately, so two concurrent callers with the same key can
-        /// both see zero rows and insert duplicate rows.
+        /// query does not check that the connection is open.
         /// </summary>
         public static bool WriteJobStatistics(string pJobId, NetworkNode pTargetNode,
                                               string pTrafficEngineName, int pEngineType, long pCreates, long pEdits,
                                               long pDeletes, long pCreateErrors, long pEditErrors, long pDeleteErrors)
         {
-            var recordCount = 0;
-            using (var command = new SQLiteCommand("SELECT COUNT(*) FROM JobStats WHERE JobId=@JobId AND TargetLocationObjectId=@TargetLocationObjectId AND TrafficEngineName=@TrafficEngineName", LocalSqliteConnection))
+            // The count and the add or update that follows hold the lock together, so two
+            // callers with the same key cannot both insert.
+            if(!Monitor.TryEnter(_lockObject, 5000))
             {
-                // Null keys are replaced with an empty string for the count only. The insert binds
-                // the raw values, so a null key is stored as NULL, never matches this count again,
-                // and gets a new row on every call.
-                command.Parameters.AddWithValue("@JobId", pJobId ?? "");
-                // pTargetNode must not be null, because dereferencing it here throws outside any
-                // try.
-                command.Parameters.AddWithValue("@TargetLocationObjectId", pTargetNode.LocationObjectId ?? "");
-                command.Parameters.AddWithValue("@TrafficEngineName", pTrafficEngineName ?? "");
-                try
-                {
-                    recordCount = Convert.ToInt32(command.ExecuteScalar());
-                }
-                catch (Exception ex)
-                {
-                    // If the count fails, recordCount stays 0 and the code falls through to an
-                    // insert, which can add a duplicate row.
-                    Logger.Log("(error) counting job stats in WriteJobStatistics on SqliteDatabaseFunctions:"+ex.Message, true);
-                }
+                Logger.Log("Could not get lock to update settings file in WriteJobStatistics", true, true, false, false, true);
+                return false;
             }
+            try
+            {
+                var recordCount = 0;
+                using (var command = new SQLiteCommand("SELECT COUNT(*) FROM JobStats WHERE JobId=@JobId AND TargetLocationObjectId=@TargetLocationObjectId AND TrafficEngineName=@TrafficEngineName", LocalSqliteConnection))
+                {
+                    // Null keys are replaced with an empty string, here and in the insert and update.
+                    command.Parameters.AddWithValue("@JobId", pJobId ?? "");
+                    // pTargetNode must not be null, because dereferencing it here throws outside any
+                    // try.
+                    command.Parameters.AddWithValue("@TargetLocationObjectId", pTargetNode.LocationObjectId ?? "");
+                    command.Parameters.AddWithValue("@TrafficEngineName", pTrafficEngineName ?? "");
+                    try
+                    {
+                        recordCount = Convert.ToInt32(command.ExecuteScalar());
+                    }
+                    catch (Exception ex)
+                    {
+                        // If the count fails, recordCount stays 0 and the code falls through to an
+                        // insert, which can add a duplicate row.
+                        Logger.Log("(error) counting job stats in WriteJobStatistics on SqliteDatabaseFunctions:"+ex.Message, true);
+                    }
+                }
 
-            if (recordCount == 0)
-            {
-                return AddJobStatistics(pJobId, pTargetNode, pTrafficEngineName, pEngineType, pCreates, pEdits,
-                                        pDeletes, pCreateErrors, pEditErrors, pDeleteErrors);
+                if (recordCount == 0)
+                {
+                    return AddJobStatistics(pJobId, pTargetNode, pTrafficEngineName, pEngineType, pCreates, pEdits,
+                                            pDeletes, pCreateErrors, pEditErrors, pDeleteErrors);
+                }
+                return UpdateJobStatistics(pJobId, pTargetNode, pTrafficEngineName, pEngineType, pCreates, pEdits, pDeletes,
+                                           pCreateErrors, pEditErrors, pDeleteErrors);
             }
-            return UpdateJobStatistics(pJobId, pTargetNode, pTrafficEngineName, pEngineType, pCreates, pEdits, pDeletes,
-                                       pCreateErrors, pEditErrors, pDeleteErrors);
+            finally
+            {
+                Monitor.Exit(_lockObject);
+            }
         }
 
    
@@ -1879,10 +1890,10 @@ namespace ConnectionNetworkingTrafficGenerator
             {
                 command.Connection = LocalSqliteConnection;
                 command.CommandType = CommandType.Text;
-                command.Parameters.AddWithValue("@JobId", pJobId);
-                command.Parameters.AddWithValue("@TargetLocationObjectId", pTargetNode.LocationObjectId);
+                command.Parameters.AddWithValue("@JobId", pJobId ?? "");
+                command.Parameters.AddWithValue("@TargetLocationObjectId", pTargetNode.LocationObjectId ?? "");
                 command.Parameters.AddWithValue("@TargetServerName", pTargetNode.ServerName);
-                command.Parameters.AddWithValue("@TrafficEngineName", pTrafficEngineName);
+                command.Parameters.AddWithValue("@TrafficEngineName", pTrafficEngineName ?? "");
                 command.Parameters.AddWithValue("@TrafficEngineType", pEngineType);
                 command.Parameters.AddWithValue("@Creates", pCreates);
                 command.Parameters.AddWithValue("@Edits", pEdits);
@@ -1946,10 +1957,10 @@ namespace ConnectionNetworkingTrafficGenerator
             {
                 command.Connection = LocalSqliteConnection;
                 command.CommandType = CommandType.Text;
-                command.Parameters.AddWithValue("@JobId", pJobId);
-                command.Parameters.AddWithValue("@TargetLocationObjectId", pTargetNode.LocationObjectId);
+                command.Parameters.AddWithValue("@JobId", pJobId ?? "");
+                command.Parameters.AddWithValue("@TargetLocationObjectId", pTargetNode.LocationObjectId ?? "");
                 command.Parameters.AddWithValue("@TargetServerName", pTargetNode.ServerName);
-                command.Parameters.AddWithValue("@TrafficEngineName", pTrafficEngineName);
+                command.Parameters.AddWithValue("@TrafficEngineName", pTrafficEngineName ?? "");
                 command.Parameters.AddWithValue("@TrafficEngineType", pEngineType);
                 command.Parameters.AddWithValue("@Creates", pCreates);
                 command.Parameters.AddWithValue("@Edits", pEdits);
@@ -1963,8 +1974,6 @@ namespace ConnectionNetworkingTrafficGenerator
 
                 try
                 {
-                    // This affects zero rows when a key is NULL, and the method still returns
-                    // true.
                     var result = command.ExecuteNonQuery();
                     Console.WriteLine(result); 
                 }

@@ -71,9 +71,8 @@ namespace ConnectionNetworkingTrafficGenerator {
             // The change counter is reset before the query, so a failed or odd count still waits
             // another 30 changes before the next forced recount unless MaxCount is reached.
             _currentObjectCount = ConnectionTarget.ConnectionServer.DatabaseFunctions.GetCount("SELECT COUNT(*) FROM vw_contactsearch WHERE LocationObjectId=? AND Alias LIKE 'AutoDirContact_%'", ConnectionTarget.ConnectionServer.PrimaryLocationObjectId);
-            // Returns true only when the count is strictly above MaxCount. A count equal to
-            // MaxCount returns false.
-            return _currentObjectCount > ActiveTrafficProfile.MaxCount;
+            // Returns true once the count reaches MaxCount.
+            return _currentObjectCount >= ActiveTrafficProfile.MaxCount;
         }
 
         protected override bool EditObject(bool pOldestFirst) {

@@ -102,8 +102,8 @@ namespace ConnectionNetworkingTrafficGenerator
                 ConnectionTarget.ConnectionServer.DatabaseFunctions.GetCount(
                     "SELECT COUNT(*) FROM vw_distributionlist WHERE LocationObjectId=? AND Alias LIKE 'AutoDirList_%'",
                     ConnectionTarget.ConnectionServer.PrimaryLocationObjectId);
-            // Strictly greater, so a count exactly equal to MaxCount still reports false.
-            return _currentObjectCount > ActiveTrafficProfile.MaxCount;
+            // A count equal to MaxCount is reached, as in the cached check above.
+            return _currentObjectCount >= ActiveTrafficProfile.MaxCount;
         }
 
         /// <summary>
@@ -325,7 +325,7 @@ namespace ConnectionNetworkingTrafficGenerator
         {
             //NOTE: always check to see that the distribution list name doesn't already exist since DLs are searchable by name and can't have duplicates
             string xAlias = String.Format("AutoDirList_{0}_{1}",
-                GlobalItems.CurrentConnectionServer.DatabaseServerIpAddress, pExtension);
+                ConnectionTarget.ServerIpAddress, pExtension);
             // Any existing list with exactly this alias makes the number unavailable.
             return ConnectionTarget.ConnectionServer.DatabaseFunctions.GetCount(
                 "SELECT COUNT(*) FROM vw_DistributionList WHERE LocationObjectId=? AND Alias=?",

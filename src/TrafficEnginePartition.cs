@@ -106,10 +106,9 @@ namespace ConnectionNetworkingTrafficGenerator
                 .GetCount("SELECT COUNT(*) FROM vw_Partition WHERE LocationObjectId=? AND Name LIKE 'AutoDirPartition_%'"
                             , ConnectionTarget.ConnectionServer.PrimaryLocationObjectId);
 
-            // After a recount this returns true only when the count is strictly above MaxCount.
-            // For example, with MaxCount 100 and 100 partitions it returns false, while the cached
-            // check above stops at 100.
-            return _currentObjectCount > (long)ActiveTrafficProfile.MaxCount;
+            // After a recount this returns true once the count reaches MaxCount, as the cached
+            // check above does.
+            return _currentObjectCount >= (long)ActiveTrafficProfile.MaxCount;
         }
 
         /// <summary>
@@ -284,13 +283,11 @@ namespace ConnectionNetworkingTrafficGenerator
             string _Query;
             _Query = "SELECT COUNT(*) FROM vw_Partition WHERE LocationObjectId=? AND Name=?";
 
-            // The name is built from GlobalItems' DatabaseServerIpAddress, while CreateNewObject
-            // uses ConnectionTarget.ServerIpAddress. The two names match only when those values
-            // are equal.
+            // The name is built as CreateNewObject builds it.
             return (ConnectionTarget.ConnectionServer.DatabaseFunctions.GetCount(_Query
                                             , ConnectionTarget.ConnectionServer.PrimaryLocationObjectId
                                             , string.Format("AutoDirPartition_{0}_{1}"
-                                                , GlobalItems.CurrentConnectionServer.DatabaseServerIpAddress
+                                                , ConnectionTarget.ServerIpAddress
                                                 , pExtension)) == 0);
         }
 

@@ -106,9 +106,8 @@ namespace ConnectionNetworkingTrafficGenerator
                 .GetCount("SELECT COUNT(*) FROM vw_SearchSpace WHERE LocationObjectId=? AND Name LIKE 'AutoDirSearchSpace_%'"
                             , ConnectionTarget.ConnectionServer.PrimaryLocationObjectId);
 
-            // After a recount this returns true only when the count is strictly above MaxCount.
-            // For example, with MaxCount 50 and 50 search spaces it returns false.
-            return _currentObjectCount > (long)ActiveTrafficProfile.MaxCount;
+            // After a recount this returns true once the count reaches MaxCount.
+            return _currentObjectCount >= (long)ActiveTrafficProfile.MaxCount;
         }
 
         /// <summary>
@@ -278,13 +277,11 @@ namespace ConnectionNetworkingTrafficGenerator
             string _Query;
             _Query = "SELECT COUNT(*) FROM vw_SearchSpace WHERE LocationObjectId=? AND Name=?";
 
-            // The name uses GlobalItems' DatabaseServerIpAddress, while creation uses
-            // ConnectionTarget.ServerIpAddress. The two names match only when those values are
-            // equal.
+            // The name is built as creation builds it.
             return (ConnectionTarget.ConnectionServer.DatabaseFunctions.GetCount(_Query
                                             , ConnectionTarget.ConnectionServer.PrimaryLocationObjectId
                                             , string.Format("AutoDirSearchSpace_{0}_{1}"
-                                                , GlobalItems.CurrentConnectionServer.DatabaseServerIpAddress
+                                                , ConnectionTarget.ServerIpAddress
                                                 , pExtension)) == 0);
         }
 

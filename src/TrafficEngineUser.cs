@@ -120,8 +120,8 @@ namespace ConnectionNetworkingTrafficGenerator
                 ConnectionTarget.ConnectionServer.DatabaseFunctions.GetCount(
                     "SELECT COUNT(*) FROM vw_Subscriber WHERE LocationObjectId=? AND Alias LIKE 'AutoDirUser_%'",
                     ConnectionTarget.ConnectionServer.PrimaryLocationObjectId);
-            // Strictly greater, so a count exactly equal to MaxCount still reports false.
-            return _currentObjectCount > ActiveTrafficProfile.MaxCount;
+            // A count equal to MaxCount is reached, as in the cached check above.
+            return _currentObjectCount >= ActiveTrafficProfile.MaxCount;
         }
 
         /// <summary>

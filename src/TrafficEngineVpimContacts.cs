@@ -157,7 +157,7 @@ namespace ConnectionNetworkingTrafficGenerator
         }
 
         /// <summary>
-        /// Returns true only when the count is strictly above MaxCount; the database is queried
+        /// Returns true once the count reaches MaxCount; the database is queried
         /// again when the local count reaches MaxCount or after enough changes.
         /// </summary>
         protected override bool MaxObjectCountReached()
@@ -176,9 +176,8 @@ namespace ConnectionNetworkingTrafficGenerator
                                                                                      PrimaryLocationObjectId,
                                                                                  _vpimLocationObjectId);
             }
-            // Equal to MaxCount is not over the limit, so creating can continue until the count
-            // goes past it.
-            return _currentObjectCount > ActiveTrafficProfile.MaxCount;
+            // Equal to MaxCount is the limit, so creating stops there.
+            return _currentObjectCount >= ActiveTrafficProfile.MaxCount;
         }
 
         /// <summary>
@@ -393,10 +392,9 @@ namespace ConnectionNetworkingTrafficGenerator
         {
             // query to see if this extension exists
             string vQuery = "SELECT COUNT(*) FROM vw_ContactSearch WHERE LocationObjectId=? AND DeliveryLocationObjectID=? AND Alias=?";
-            // The alias is built from GlobalItems.CurrentConnectionServer's IP, while
-            // CreateNewObject uses ConnectionTarget.ServerIpAddress.
+            // The alias is built as CreateNewObject builds it.
             string vAlias = string.Format("AutoDirVpimContact_{0}_{1}",
-                                          GlobalItems.CurrentConnectionServer.DatabaseServerIpAddress, pExtension);
+                                          ConnectionTarget.ServerIpAddress, pExtension);
 
             // if the count = 0 the extension is available to use
             return ((ConnectionTarget.ConnectionServer.DatabaseFunctions.GetCount(vQuery,

@@ -96,19 +96,19 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
             const string countUsers = "SELECT COUNT(*) FROM vw_Subscriber WHERE LocationObjectId=? AND Alias LIKE 'AutoDirUser_%'";
             NetworkNode node = StandInEnvironment.Node("127.0.0.3");
 
-            // n: past MaxCount the n oldest are deleted before the next create.
+            // n: at MaxCount the n oldest are deleted before the next create.
             TrafficEngine engine = SetProfile(node, "User", Profile(4, 2, 0, 0), StandInEnvironment.NewJob());
             node.StartLoad();
             Assert.True(StandInEnvironment.WaitFor(() => engine.DeletesPerformed >= 6));
             node.StopLoad();
-            Assert.InRange(CountOnServer(node, countUsers), 1, 5);
+            Assert.InRange(CountOnServer(node, countUsers), 1, 4);
             Assert.Equal(0, engine.ErrorsEncountered);
 
-            // 0: past MaxCount creating stops, and with nothing else to do the engine ends.
+            // 0: at MaxCount creating stops, and with nothing else to do the engine ends.
             engine = SetProfile(node, "User", Profile(8, 0, 0, 0), StandInEnvironment.NewJob());
             node.StartLoad();
             Assert.True(StandInEnvironment.WaitFor(() => engine.TestingStatus == NodeTestingStatus.Stopped));
-            Assert.Equal(9, CountOnServer(node, countUsers));
+            Assert.Equal(8, CountOnServer(node, countUsers));
             Assert.Equal(0, engine.DeletesPerformed);
 
             // -1: every object is deleted, none created, and the engine ends.
@@ -116,7 +116,7 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
             node.StartLoad();
             Assert.True(StandInEnvironment.WaitFor(() => engine.TestingStatus == NodeTestingStatus.Stopped));
             Assert.Equal(0, CountOnServer(node, countUsers));
-            Assert.Equal(9, engine.DeletesPerformed);
+            Assert.Equal(8, engine.DeletesPerformed);
             Assert.Equal(0, engine.CreatesPerformed);
         }
 

@@ -146,9 +146,14 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
         [Fact]
         public void SelectingAJobShowsItsStatisticsAndRunTime()
         {
+            ClosedJob(1);
             string jobId = ClosedJob(7);
-            using (FormJobView window = JobWindow(jobId))
+            using (FormJobView window = JobWindow())
             {
+                // Newest first, so the grid's rows are no longer in the table's order.
+                var grid = (DataGridView)Field(window, "gridJobHistory");
+                grid.Sort(grid.Columns["StartTime"], System.ComponentModel.ListSortDirection.Descending);
+                Select(window, jobId);
                 var stats = (DataGridView)Field(window, "gridJobStats");
                 Assert.Equal(7L, Convert.ToInt64(stats.Rows.Cast<DataGridViewRow>().Single().Cells["Creates"].Value));
                 Assert.Matches(@"^\d\d:\d\d:\d\d", ((TextBox)Field(window, "textJobHistoryTotalRuntime")).Text);
@@ -173,6 +178,8 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
         {
             Assert.True(SqliteDatabaseFunctions.AddMessageProfile(new MessageProfile { Name = "Export mail", LocalTargetUsersToCreate = 3 }));
             string jobId = ClosedJob(5, "Export mail");
+            // A job still running has no end time yet.
+            string runningJobId = StandInEnvironment.NewJob();
             string folder = Path.GetDirectoryName(Logger.CurrentLogFileName);
             using (FormJobView window = JobWindow(jobId))
             {
@@ -184,6 +191,10 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
                 Assert.Contains("cxn-bravo", report);
                 Assert.Contains(pStatsText, report);
                 Assert.Contains(pProfileText, report);
+
+                Select(window, runningJobId);
+                opened = Opened(() => Click(window, pHandler, Answer(DialogResult.Yes)));
+                Assert.Contains(runningJobId, File.ReadAllText(opened));
             }
         }
 
@@ -276,6 +287,23 @@ namespace ConnectionNetworkingTrafficGenerator.Tests
             Assert.True(SqliteDatabaseFunctions.WriteJobStatistics(jobId, StandInEnvironment.Node("127.0.0.2"), "TrafficEngineUser", 0, 9, 2, 1, 0, 0, 0));
             Assert.True(SqliteDatabaseFunctions.GetJobStatsTable(jobId, out DataTable stats));
             Assert.Equal(9L, Convert.ToInt64(stats.Rows.Cast<DataRow>().Single()["Creates"]));
+
+            // Engines stopping at once write their first statistics together.
+            var node = StandInEnvironment.Node("127.0.0.3");
+            for (int i = 0; i < 20; i++)
+            {
+                string concurrentJobId = StandInEnvironment.NewJob();
+                var barrier = new System.Threading.Barrier(2);
+                var writers = Enumerable.Range(1, 2).Select(creates => new System.Threading.Thread(() =>
+                {
+                    barrier.SignalAndWait();
+                    SqliteDatabaseFunctions.WriteJobStatistics(concurrentJobId, node, "MessageTrafficEngine", 1, creates, 0, 0, 0, 0, 0);
+                })).ToList();
+                writers.ForEach(w => w.Start());
+                writers.ForEach(w => w.Join());
+                Assert.True(SqliteDatabaseFunctions.GetJobStatsTable(concurrentJobId, out stats));
+                Assert.Equal(1, stats.Rows.Count);
+            }
             Assert.True(SqliteDatabaseFunctions.GetJobStatsTable(Guid.NewGuid().ToString(), out DataTable none) && none.Rows.Count == 0);
             Assert.False(SqliteDatabaseFunctions.GetJobStatsTable("", out none));
         }
