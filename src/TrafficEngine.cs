@@ -110,7 +110,7 @@ namespace ConnectionNetworkingTrafficGenerator
         /// <summary>
         /// Timer used to check if the profile should be swtiched from peak to off peak and off peak to peak
         /// </summary>
-        private Timer _checkForPeakSwitch;
+        private Timer _peakSwitchTimer;
         /// <summary>
         /// The one consumer of the task queue, started by the first StartLoad
         /// </summary>
@@ -359,7 +359,7 @@ namespace ConnectionNetworkingTrafficGenerator
             LoadStartTime = DateTime.Now;
 
             // start timer to monitor server for peak/off peak run time changes
-            _checkForPeakSwitch = new Timer(CheckForPeakSwitch, null, TimeSpan.FromMilliseconds(30000), TimeSpan.FromMilliseconds(30000));
+            _peakSwitchTimer = new Timer(CheckForPeakSwitch, null, TimeSpan.FromMilliseconds(30000), TimeSpan.FromMilliseconds(30000));
 
             /// if the traffic profile indicates a run time in minutes, start the timer used to trigger the 
             /// end of a test run.
@@ -497,8 +497,8 @@ namespace ConnectionNetworkingTrafficGenerator
                 if (_runTimeTimer != null)
                     _runTimeTimer.Dispose();
 
-                if (_checkForPeakSwitch != null)
-                    _checkForPeakSwitch.Dispose();
+                if (_peakSwitchTimer != null)
+                    _peakSwitchTimer.Dispose();
 
             }
         }
@@ -857,21 +857,20 @@ namespace ConnectionNetworkingTrafficGenerator
 
         }
 
-        private void DeleteObjectsInternal(int pObjectsToDelete, Boolean pOldestfirst = true)
+        private void DeleteObjectsInternal(int pObjectsToDelete, Boolean pOldestFirst = true)
         {
-            int objectsToDelete = pObjectsToDelete;
 
     
 
             /// test that at least one object has been requested for deletion
             ///
-            if (objectsToDelete < 1)
+            if (pObjectsToDelete < 1)
             {
                 Logger.Log("(warning) invalid objects to delete passed to GetListOfObjectsToDelete in TrafficEngine.cs");
                 return;
             }
 
-            List<string> deletes = GetListOfObjectsToDelete(objectsToDelete, pOldestfirst);
+            List<string> deletes = GetListOfObjectsToDelete(pObjectsToDelete, pOldestFirst);
 
             // An empty list is logged and skipped; this is not counted as a delete error.
             if (deletes.Count < 1)
@@ -884,17 +883,17 @@ namespace ConnectionNetworkingTrafficGenerator
             // actually returned.
             if (deletes.Count > 1)
             {
-                Logger.Log(string.Format("Executing batch delete of objects on server {0} - count={1}", ConnectionTarget.ServerName, objectsToDelete.ToString()));
+                Logger.Log(string.Format("Executing batch delete of objects on server {0} - count={1}", ConnectionTarget.ServerName, pObjectsToDelete.ToString()));
             }
 
-            foreach (var res in deletes)
+            foreach (var objectId in deletes)
             {
                 // Checked before each delete so a batch of up to 10000 stops promptly once
                 // termination starts.
                 if (_terminatingLoad)
                     return;
 
-                DeleteObjectInternal(res);
+                DeleteObjectInternal(objectId);
             }
 
             if ((deletes.Count > 1) & (_terminatingLoad==false))

@@ -247,9 +247,9 @@ namespace ConnectionNetworkingTrafficGenerator {
                 string foundAlias = localDataTable.Rows[0][0].ToString();
                 int lastIndexOfUnderscore = foundAlias.LastIndexOf('_');
                 string foundExtension = foundAlias.Substring(lastIndexOfUnderscore + 1);
-                long nextExtensionAsLong;
-                if (long.TryParse(foundExtension, out nextExtensionAsLong)) {
-                    NextExtensionToBeUsed = nextExtensionAsLong + 1;
+                long foundExtensionAsLong;
+                if (long.TryParse(foundExtension, out foundExtensionAsLong)) {
+                    NextExtensionToBeUsed = foundExtensionAsLong + 1;
                 } else {
                     Calranex.Utility.Logger.Log("(erorr) could not convert extension to long in GetNextAvailableExtensionForUse:" + localDataTable.Rows[0][0]);
                 }

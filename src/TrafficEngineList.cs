@@ -186,9 +186,9 @@ namespace ConnectionNetworkingTrafficGenerator
             string xQuery =
                 "SELECT FIRST 1 ObjectId, Alias FROM vw_DistributionListSearch WHERE Alias LIKE 'AutoDirList_%' AND LocationObjectId=? ORDER BY Alias ";
             xQuery += pOldestFirst ? "ASC" : "DESC";
-            DataTable xUsers;
+            DataTable xObjects;
             DbFetchResult xFetchResult =
-                ConnectionTarget.ConnectionServer.DatabaseFunctions.FillDataTableBlocking(xQuery, out xUsers, false,
+                ConnectionTarget.ConnectionServer.DatabaseFunctions.FillDataTableBlocking(xQuery, out xObjects, false,
                     ConnectionTarget.ConnectionServer.PrimaryLocationObjectId);
             if (!xFetchResult.Successful)
             {
@@ -200,17 +200,17 @@ namespace ConnectionNetworkingTrafficGenerator
                 return false;
             }
 
-            if (xUsers.Rows.Count < 1)
+            if (xObjects.Rows.Count < 1)
             {
                 Logger.Log("(warning) no lists found in EditVoiceName on TrafficEngineList.cs", true, true, false, false,
                     false, false, false);
                 return false;
             }
 
-            DataRow xUser = xUsers.Rows[0];
+            DataRow xObject = xObjects.Rows[0];
 
             //Now edit the list's voice name
-            Logger.Log(String.Format("Editing voice name for list Alias={0}", xUser["Alias"]), true, true, false,
+            Logger.Log(String.Format("Editing voice name for list Alias={0}", xObject["Alias"]), true, true, false,
                 false, false, false, false);
 
             string xRemoteFileName = ConnectionTarget.ConnectionServer.DatabaseFunctions.GetRemoteFileName();
@@ -230,7 +230,7 @@ namespace ConnectionNetworkingTrafficGenerator
             if (ConnectionTarget.ConnectionServer.DatabaseFunctions.StartNewCommand("csp_distributionlistmodify") == false)
                 return false;
             ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam(
-                "pObjectId", IfxType.Char, xUser["ObjectId"].ToString(), false);
+                "pObjectId", IfxType.Char, xObject["ObjectId"].ToString(), false);
             ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam(
                 "pVoiceName", IfxType.VarChar, xRemoteFileName, false);
             xFetchResult = ConnectionTarget.ConnectionServer.DatabaseFunctions.ExecuteProc();
@@ -374,11 +374,11 @@ namespace ConnectionNetworkingTrafficGenerator
                 string xAlias = xObjects.Rows[0][0].ToString();
                 int xLastUnderscore = xAlias.LastIndexOf('_');
                 string xNoServerIpOnThisAlias = xAlias.Substring(xLastUnderscore + 1);
-                long xTemp;
+                long xLastExtension;
                 // If the suffix is not numeric, NextExtensionToBeUsed keeps its previous value and
                 // only a log entry is written.
-                if (long.TryParse(xNoServerIpOnThisAlias, out xTemp))
-                    NextExtensionToBeUsed = xTemp + 1;
+                if (long.TryParse(xNoServerIpOnThisAlias, out xLastExtension))
+                    NextExtensionToBeUsed = xLastExtension + 1;
                 else
                     Logger.Log(
                         "(erorr) could not convert extension to long in GetNextAvailableExtensionForUse on TrafficEngineList.cs:" + xObjects.Rows[0][0], true, true,

@@ -94,7 +94,7 @@ namespace ConnectionNetworkingTrafficGenerator
         {
             // Uses a cached count until it reaches MaxCount or 30 changes have gone by, then
             // recounts. The first call always recounts because the cache starts at int.MaxValue.
-            if (_currentObjectCount < (long)ActiveTrafficProfile.MaxCount
+            if (_currentObjectCount < ActiveTrafficProfile.MaxCount
                     & _changesSinceLastObjectCountCheck < FetchNewCountAfterChanges) return false;
 
             //reset value
@@ -108,7 +108,7 @@ namespace ConnectionNetworkingTrafficGenerator
 
             // After a recount this returns true once the count reaches MaxCount, as the cached
             // check above does.
-            return _currentObjectCount >= (long)ActiveTrafficProfile.MaxCount;
+            return _currentObjectCount >= ActiveTrafficProfile.MaxCount;
         }
 
         /// <summary>
@@ -144,14 +144,14 @@ namespace ConnectionNetworkingTrafficGenerator
             }
 
             //get the first object
-            DataRow _ObjectToDelete = _TempTable.Rows[0];
+            DataRow _ObjectToEdit = _TempTable.Rows[0];
 
             // The lowercase hh pattern is a 12-hour clock and has no date, so two edits 12 hours
             // apart can write the same description.
-            string _NewObjectName = string.Format("Edited_{0}", DateTime.Now.ToString("_hh_mm_ss"));
+            string _NewDescription = string.Format("Edited_{0}", DateTime.Now.ToString("_hh_mm_ss"));
             Logger.Log(string.Format("Editing partition name={0}, new description={1} on server={2}, traffic engine name={3}"
-                                        , _ObjectToDelete["Name"]
-                                        , _NewObjectName
+                                        , _ObjectToEdit["Name"]
+                                        , _NewDescription
                                         , this.ConnectionTarget.ConnectionServer
                                         , this.Name)
                 , true);
@@ -163,8 +163,8 @@ namespace ConnectionNetworkingTrafficGenerator
             }
 
             //set method input parameters                
-            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pObjectId", IfxType.VarChar, _ObjectToDelete["ObjectId"].ToString());
-            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pDescription", IfxType.LVarChar, _NewObjectName);
+            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pObjectId", IfxType.VarChar, _ObjectToEdit["ObjectId"].ToString());
+            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pDescription", IfxType.LVarChar, _NewDescription);
 
             //commit, but no output results
             _Results = ConnectionTarget.ConnectionServer.DatabaseFunctions.ExecuteProc();

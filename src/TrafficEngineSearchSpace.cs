@@ -94,7 +94,7 @@ namespace ConnectionNetworkingTrafficGenerator
         {
             // Uses the cached count until it hits MaxCount or 30 changes have gone by. The first
             // call always recounts because the cache starts at int.MaxValue.
-            if (_currentObjectCount < (long)ActiveTrafficProfile.MaxCount
+            if (_currentObjectCount < ActiveTrafficProfile.MaxCount
                     & _changesSinceLastObjectCountCheck < FetchNewCountAfterChanges) return false;
 
             //reset value
@@ -107,7 +107,7 @@ namespace ConnectionNetworkingTrafficGenerator
                             , ConnectionTarget.ConnectionServer.PrimaryLocationObjectId);
 
             // After a recount this returns true once the count reaches MaxCount.
-            return _currentObjectCount >= (long)ActiveTrafficProfile.MaxCount;
+            return _currentObjectCount >= ActiveTrafficProfile.MaxCount;
         }
 
         /// <summary>
@@ -142,13 +142,13 @@ namespace ConnectionNetworkingTrafficGenerator
             }
 
             //get the first object
-            DataRow _ObjectToDelete = _TempTable.Rows[0];
+            DataRow _ObjectToEdit = _TempTable.Rows[0];
 
             // The 12-hour hh pattern has no date, so descriptions can repeat every 12 hours.
-            string _NewObjectName = string.Format("Edited_{0}", DateTime.Now.ToString("_hh_mm_ss"));
+            string _NewDescription = string.Format("Edited_{0}", DateTime.Now.ToString("_hh_mm_ss"));
             Logger.Log(string.Format("Editing search space name={0}, new description={1} on server={2}, traffic engine name={3}"
-                                        , _ObjectToDelete["Name"]
-                                        , _NewObjectName
+                                        , _ObjectToEdit["Name"]
+                                        , _NewDescription
                                         , this.ConnectionTarget.ConnectionServer
                                         , this.Name)
                 , true);
@@ -160,8 +160,8 @@ namespace ConnectionNetworkingTrafficGenerator
             }
 
             //set method input parameters                
-            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pObjectId", IfxType.VarChar, _ObjectToDelete["ObjectId"].ToString());
-            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pDescription", IfxType.LVarChar, _NewObjectName);
+            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pObjectId", IfxType.VarChar, _ObjectToEdit["ObjectId"].ToString());
+            ConnectionTarget.ConnectionServer.DatabaseFunctions.AddCommandParam("pDescription", IfxType.LVarChar, _NewDescription);
 
             //commit, but no output results
             _Results = ConnectionTarget.ConnectionServer.DatabaseFunctions.ExecuteProc();

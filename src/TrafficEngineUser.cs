@@ -399,11 +399,11 @@ namespace ConnectionNetworkingTrafficGenerator
                 NextExtensionToBeUsed = MinExtension;
                 return (MinExtension).ToString();
             }
-            long xTemp;
+            long xLastExtension;
             // Example: the highest existing DTMF id is 5041, so the next extension is 5042. If it
             // cannot be parsed, NextExtensionToBeUsed keeps its previous value.
-            if (long.TryParse(xUsers.Rows[0][0].ToString(), out xTemp))
-                NextExtensionToBeUsed = xTemp + 1;
+            if (long.TryParse(xUsers.Rows[0][0].ToString(), out xLastExtension))
+                NextExtensionToBeUsed = xLastExtension + 1;
             else
                 Logger.Log(
                     "(erorr) could not convert extension to long in GetNextAvailableExtensionForUse:" +
