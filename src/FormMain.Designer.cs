@@ -761,7 +761,7 @@ namespace ConnectionNetworkingTrafficGenerator
             this.timeOffPeakStart.Name = "timeOffPeakStart";
             this.timeOffPeakStart.ShowUpDown = true;
             this.timeOffPeakStart.Size = new Size(110, 20);
-            this.timeOffPeakStart.ValueChanged += new EventHandler(this.timeOffPeakStart_ValueChanged);
+            this.timeOffPeakStart.ValueChanged += new EventHandler(this.timeOffPeak_ValueChanged);
             this.tabProfiles.Controls.Add(this.timeOffPeakStart);
             // 
             // label21
@@ -780,7 +780,7 @@ namespace ConnectionNetworkingTrafficGenerator
             this.timeOffPeakEnd.ShowUpDown = true;
             this.timeOffPeakEnd.Size = new Size(110, 20);
             // Either time changing marks the settings as unsaved, so both share one handler.
-            this.timeOffPeakEnd.ValueChanged += new EventHandler(this.timeOffPeakStart_ValueChanged);
+            this.timeOffPeakEnd.ValueChanged += new EventHandler(this.timeOffPeak_ValueChanged);
             this.tabProfiles.Controls.Add(this.timeOffPeakEnd);
             // 
             // labelOffPeakScheduleProfiles
@@ -840,7 +840,7 @@ namespace ConnectionNetworkingTrafficGenerator
                 this.comboOffPeakUserProfile, this.comboOffPeakListProfile, this.comboOffPeakContactProfile,
                 this.comboOffPeakVpimContactProfile, this.comboOffPeakPartitionProfile,
                 this.comboOffPeakSearchSpaceProfile, this.comboOffPeakMessageProfile })
-                combo.SelectedValueChanged += new EventHandler(this.comboUserProfile_SelectedValueChanged);
+                combo.SelectedValueChanged += new EventHandler(this.comboProfile_SelectedValueChanged);
             // 
             // buttonSaveSettings
             // 

@@ -110,7 +110,7 @@ namespace ConnectionNetworkingTrafficGenerator
             int lState;
             long lOpsPerformed, lOpsPending, lErrors;
             string lLoadStartTime;
-            GetStatsFromNetworkNode( pNode.UserTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
+            GetStatsFromEngine( pNode.UserTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
 
             pRow[ FormMain.TableColumnNames.DirectoryUserLoadStateId.ToString() ] = lState;
             pRow[ FormMain.TableColumnNames.DirectoryUserLoadState.ToString() ] = ( (NodeTestingStatus) lState ).ToString() + lLoadStartTime;
@@ -127,7 +127,7 @@ namespace ConnectionNetworkingTrafficGenerator
             int lState;
             long lOpsPerformed, lOpsPending, lErrors;
             string lLoadStartTime;
-            GetStatsFromNetworkNode( pNode.ListTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
+            GetStatsFromEngine( pNode.ListTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
 
             pRow[ FormMain.TableColumnNames.DirectoryListLoadStateId.ToString() ] = lState;
             pRow[ FormMain.TableColumnNames.DirectoryListLoadState.ToString() ] = ( (NodeTestingStatus) lState ).ToString() + lLoadStartTime;
@@ -144,7 +144,7 @@ namespace ConnectionNetworkingTrafficGenerator
             int lState;
             long lOpsPerformed, lOpsPending, lErrors;
             string lLoadStartTime;
-            GetStatsFromNetworkNode( pNode.ContactTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
+            GetStatsFromEngine( pNode.ContactTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
 
             pRow[ FormMain.TableColumnNames.DirectoryContactLoadStateId.ToString() ] = lState;
             pRow[ FormMain.TableColumnNames.DirectoryContactLoadState.ToString() ] = ( (NodeTestingStatus) lState ).ToString() + lLoadStartTime;
@@ -161,7 +161,7 @@ namespace ConnectionNetworkingTrafficGenerator
             int lState;
             long lOpsPerformed, lOpsPending, lErrors;
             string lLoadStartTime;
-            GetStatsFromNetworkNode( pNode.ContactVpimTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
+            GetStatsFromEngine( pNode.ContactVpimTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
 
             pRow[ FormMain.TableColumnNames.DirectoryVpimContactLoadStateId.ToString() ] = lState;
             pRow[ FormMain.TableColumnNames.DirectoryVpimContactLoadState.ToString() ] = ( (NodeTestingStatus) lState ).ToString() + lLoadStartTime;
@@ -178,7 +178,7 @@ namespace ConnectionNetworkingTrafficGenerator
             int lState;
             long lOpsPerformed, lOpsPending, lErrors;
             string lLoadStartTime;
-            GetStatsFromNetworkNode( pNode.PartitionTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
+            GetStatsFromEngine( pNode.PartitionTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
 
             pRow[ FormMain.TableColumnNames.DirectoryPartitionLoadStateId.ToString() ] = lState;
             pRow[ FormMain.TableColumnNames.DirectoryPartitionLoadState.ToString() ] = ( (NodeTestingStatus) lState ).ToString() + lLoadStartTime;
@@ -195,7 +195,7 @@ namespace ConnectionNetworkingTrafficGenerator
             int lState;
             long lOpsPerformed, lOpsPending, lErrors;
             string lLoadStartTime;
-            GetStatsFromNetworkNode( pNode.SearchSpaceTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
+            GetStatsFromEngine( pNode.SearchSpaceTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
 
             pRow[ FormMain.TableColumnNames.DirectorySearchSpaceLoadStateId.ToString() ] = lState;
             pRow[ FormMain.TableColumnNames.DirectorySearchSpaceLoadState.ToString() ] = ( (NodeTestingStatus) lState ).ToString() + lLoadStartTime;
@@ -208,12 +208,12 @@ namespace ConnectionNetworkingTrafficGenerator
         /// A null engine reads as Stopped with zero counts and an empty start time. This lets a
         /// node whose engine was never created still fill a complete row.
         /// </summary>
-        private void GetStatsFromNetworkNode( TrafficEngine pTrafficEngine, out int pEngineState, out long pOperationsExecuted, out long pOperationsPending, out long pOperationErrors, out string pLoadTime )
+        private void GetStatsFromEngine( TrafficEngine pTrafficEngine, out int pEngineState, out long pOperationsExecuted, out long pOperationsPending, out long pOperationErrors, out string pLoadTime )
         {
             pEngineState = ( pTrafficEngine == null ) ? (int) NodeTestingStatus.Stopped : (int) pTrafficEngine.TestingStatus;
-            pOperationsExecuted = ( pTrafficEngine == null ) ? 0L : (long) pTrafficEngine.OperationsPerformed;
-            pOperationsPending = ( pTrafficEngine == null ) ? 0L : (long) pTrafficEngine.OperationsPending;
-            pOperationErrors = ( pTrafficEngine == null ) ? 0L : (long) pTrafficEngine.ErrorsEncountered;
+            pOperationsExecuted = ( pTrafficEngine == null ) ? 0L : pTrafficEngine.OperationsPerformed;
+            pOperationsPending = ( pTrafficEngine == null ) ? 0L : pTrafficEngine.OperationsPending;
+            pOperationErrors = ( pTrafficEngine == null ) ? 0L : pTrafficEngine.ErrorsEncountered;
             // The leading space and brackets are added here, so callers append this text straight
             // after the state name.
             pLoadTime = ( pTrafficEngine == null ) ? "" : " [" + pTrafficEngine.LoadStartTime.ToString() + "]";
@@ -222,12 +222,12 @@ namespace ConnectionNetworkingTrafficGenerator
         /// <summary>
         /// Message engine overload with the same null rules as the traffic engine version.
         /// </summary>
-        private void GetStatsFromNetworkNode( MessageEngine pMessageEngine, out int pEngineState, out long pOperationsExecuted, out long pOperationsPending, out long pOperationErrors, out string pLoadTime )
+        private void GetStatsFromEngine( MessageEngine pMessageEngine, out int pEngineState, out long pOperationsExecuted, out long pOperationsPending, out long pOperationErrors, out string pLoadTime )
         {
             pEngineState = ( pMessageEngine == null ) ? (int) NodeTestingStatus.Stopped : (int) pMessageEngine.TestingStatus;
-            pOperationsExecuted = ( pMessageEngine == null ) ? 0L : (long) pMessageEngine.OperationsPerformed;
-            pOperationsPending = ( pMessageEngine == null ) ? 0L : (long) pMessageEngine.OperationsPending;
-            pOperationErrors = ( pMessageEngine == null ) ? 0L : (long) pMessageEngine.ErrorsEncountered;
+            pOperationsExecuted = ( pMessageEngine == null ) ? 0L : pMessageEngine.OperationsPerformed;
+            pOperationsPending = ( pMessageEngine == null ) ? 0L : pMessageEngine.OperationsPending;
+            pOperationErrors = ( pMessageEngine == null ) ? 0L : pMessageEngine.ErrorsEncountered;
             pLoadTime = ( pMessageEngine == null ) ? "" : " [" + pMessageEngine.LoadStartTime.ToString() + "]";
         }
 
@@ -236,7 +236,7 @@ namespace ConnectionNetworkingTrafficGenerator
             int lState;
             long lOpsPerformed, lOpsPending, lErrors;
             string lLoadStartTime;
-            GetStatsFromNetworkNode( pNode.MessageTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
+            GetStatsFromEngine( pNode.MessageTrafficEngine, out lState, out lOpsPerformed, out lOpsPending, out lErrors, out lLoadStartTime );
 
             pRow[ FormMain.TableColumnNames.MessageLoadStateId.ToString() ] = lState;
             pRow[ FormMain.TableColumnNames.MessageLoadState.ToString() ] = ( (NodeTestingStatus) lState ).ToString() + lLoadStartTime;
@@ -269,14 +269,12 @@ namespace ConnectionNetworkingTrafficGenerator
                 return;
             }
 
-            // Counts are cast to long before formatting, the same way the grid row gets its
-            // values.
-            textMessageLoadErrors.Text = ( (long) _currentlySelectedNode.MessageTrafficEngine.ErrorsEncountered ).ToString();
-            textMessageLoadStatus.Text = _currentlySelectedNode.MessageTrafficEngine.TestingStatus.ToString(); ;
+            textMessageLoadErrors.Text = _currentlySelectedNode.MessageTrafficEngine.ErrorsEncountered.ToString();
+            textMessageLoadStatus.Text = _currentlySelectedNode.MessageTrafficEngine.TestingStatus.ToString();
             textMessageLoadListLargeSent.Text = _currentlySelectedNode.MessageTrafficEngine.LargeMessagesSentToList.ToString();
             textMessageLoadListSmallSent.Text = _currentlySelectedNode.MessageTrafficEngine.SmallMessagesSentToList.ToString();
             textMessageLoadProfileName.Text = _currentlySelectedNode.MessageTrafficEngine.MessageProfile.Name;
-            textMessageLoadQueueSize.Text = ( (long) _currentlySelectedNode.MessageTrafficEngine.OperationsPending ).ToString();
+            textMessageLoadQueueSize.Text = _currentlySelectedNode.MessageTrafficEngine.OperationsPending.ToString();
             textMessageLoadStartTime.Text = _currentlySelectedNode.MessageTrafficEngine.LoadStartTime.ToString();
             textMessageLoadUserLargeSent.Text = _currentlySelectedNode.MessageTrafficEngine.LargeMessagesSentToUser.ToString();
             textMessageLoadUserSmallSent.Text = _currentlySelectedNode.MessageTrafficEngine.SmallMessagesSentToUser.ToString();

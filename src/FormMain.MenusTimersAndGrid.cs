@@ -29,13 +29,13 @@ namespace ConnectionNetworkingTrafficGenerator
             // ReSharper disable once PossibleNullReferenceException
             if (!SqliteDatabaseFunctions.GetDirectoryProfile(comboOffPeakVpimContactProfile.Text, out editProfile, NoProfileString))
                 return;
-            using (FrmEditDirectoryProfile frmEditUserProfile = new FrmEditDirectoryProfile(editProfile))
+            using (FrmEditDirectoryProfile frmEditProfile = new FrmEditDirectoryProfile(editProfile))
             {
                 // On cancel nothing is saved and the lists are left as they were.
-                if (frmEditUserProfile.ShowDialog() == DialogResult.Cancel) return;
+                if (frmEditProfile.ShowDialog() == DialogResult.Cancel) return;
                 // The edited profile is saved under its name, then the lists are reloaded so every
                 // combo shows the change.
-                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditUserProfile.TrafficProfile);
+                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditProfile.TrafficProfile);
                 FillProfileLists();
             }
         }
@@ -46,11 +46,11 @@ namespace ConnectionNetworkingTrafficGenerator
             // ReSharper disable once PossibleNullReferenceException
             if (!SqliteDatabaseFunctions.GetDirectoryProfile(comboOffPeakPartitionProfile.Text, out editProfile, NoProfileString))
                 return;
-            using (FrmEditDirectoryProfile frmEditUserProfile = new FrmEditDirectoryProfile(editProfile))
+            using (FrmEditDirectoryProfile frmEditProfile = new FrmEditDirectoryProfile(editProfile))
             {
-                if (frmEditUserProfile.ShowDialog() == DialogResult.Cancel) return;
+                if (frmEditProfile.ShowDialog() == DialogResult.Cancel) return;
 
-                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditUserProfile.TrafficProfile);
+                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditProfile.TrafficProfile);
                 FillProfileLists();
             }
         }
@@ -61,11 +61,11 @@ namespace ConnectionNetworkingTrafficGenerator
             // ReSharper disable once PossibleNullReferenceException
             if (!SqliteDatabaseFunctions.GetDirectoryProfile(comboOffPeakSearchSpaceProfile.Text, out editProfile, NoProfileString))
                 return;
-            using (FrmEditDirectoryProfile frmEditUserProfile = new FrmEditDirectoryProfile(editProfile))
+            using (FrmEditDirectoryProfile frmEditProfile = new FrmEditDirectoryProfile(editProfile))
             {
-                if (frmEditUserProfile.ShowDialog() == DialogResult.Cancel) return;
+                if (frmEditProfile.ShowDialog() == DialogResult.Cancel) return;
 
-                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditUserProfile.TrafficProfile);
+                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditProfile.TrafficProfile);
                 FillProfileLists();
             }
         }
@@ -76,11 +76,11 @@ namespace ConnectionNetworkingTrafficGenerator
             // ReSharper disable once PossibleNullReferenceException
             if (!SqliteDatabaseFunctions.GetMessageProfile(comboOffPeakMessageProfile.Text, out editProfile, NoProfileString))
                 return;
-            using (FrmEditMessageProfile frmEditUserProfile = new FrmEditMessageProfile(editProfile))
+            using (FrmEditMessageProfile frmEditProfile = new FrmEditMessageProfile(editProfile))
             {
-                if (frmEditUserProfile.ShowDialog() == DialogResult.Cancel) return;
+                if (frmEditProfile.ShowDialog() == DialogResult.Cancel) return;
 
-                SqliteDatabaseFunctions.AddMessageProfile(frmEditUserProfile.TrafficProfile);
+                SqliteDatabaseFunctions.AddMessageProfile(frmEditProfile.TrafficProfile);
                 FillProfileLists();
             }
         }
@@ -101,76 +101,76 @@ namespace ConnectionNetworkingTrafficGenerator
 
         private void buttonAddNewListOffPeakProfile_Click(object sender, EventArgs e)
         {
-            using (FrmEditDirectoryProfile frmEditUserProfile = new FrmEditDirectoryProfile(null))
+            using (FrmEditDirectoryProfile frmEditProfile = new FrmEditDirectoryProfile(null))
             {
-                if (frmEditUserProfile.ShowDialog() == DialogResult.Cancel) return;
-                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditUserProfile.TrafficProfile);
+                if (frmEditProfile.ShowDialog() == DialogResult.Cancel) return;
+                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditProfile.TrafficProfile);
                 SqliteDatabaseFunctions.SetSelectedDirectoryProfileName(
-                    SqliteDatabaseFunctions.DirectoryProfileType.ListOffPeak, frmEditUserProfile.TrafficProfile.Name);
+                    SqliteDatabaseFunctions.DirectoryProfileType.ListOffPeak, frmEditProfile.TrafficProfile.Name);
                 FillProfileLists();
             }
         }
 
         private void buttonAddNewContactOffPeakProfile_Click(object sender, EventArgs e)
         {
-            using (FrmEditDirectoryProfile frmEditUserProfile = new FrmEditDirectoryProfile(null))
+            using (FrmEditDirectoryProfile frmEditProfile = new FrmEditDirectoryProfile(null))
             {
-                if (frmEditUserProfile.ShowDialog() == DialogResult.Cancel) return;
-                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditUserProfile.TrafficProfile);
+                if (frmEditProfile.ShowDialog() == DialogResult.Cancel) return;
+                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditProfile.TrafficProfile);
                 SqliteDatabaseFunctions.SetSelectedDirectoryProfileName(
                     SqliteDatabaseFunctions.DirectoryProfileType.ContactOffPeak,
-                    frmEditUserProfile.TrafficProfile.Name);
+                    frmEditProfile.TrafficProfile.Name);
                 FillProfileLists();
             }
         }
 
         private void buttonAddNewVpimContactOffPeakProfile_Click(object sender, EventArgs e)
         {
-            using (FrmEditDirectoryProfile frmEditUserProfile = new FrmEditDirectoryProfile(null))
+            using (FrmEditDirectoryProfile frmEditProfile = new FrmEditDirectoryProfile(null))
             {
-                if (frmEditUserProfile.ShowDialog() == DialogResult.Cancel) return;
-                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditUserProfile.TrafficProfile);
+                if (frmEditProfile.ShowDialog() == DialogResult.Cancel) return;
+                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditProfile.TrafficProfile);
                 SqliteDatabaseFunctions.SetSelectedDirectoryProfileName(
                     SqliteDatabaseFunctions.DirectoryProfileType.VpimContactOffPeak,
-                    frmEditUserProfile.TrafficProfile.Name);
+                    frmEditProfile.TrafficProfile.Name);
                 FillProfileLists();
             }
         }
 
         private void buttonAddNewPartitionOffPeakProfile_Click(object sender, EventArgs e)
         {
-            using (FrmEditDirectoryProfile frmEditUserProfile = new FrmEditDirectoryProfile(null))
+            using (FrmEditDirectoryProfile frmEditProfile = new FrmEditDirectoryProfile(null))
             {
-                if (frmEditUserProfile.ShowDialog() == DialogResult.Cancel) return;
-                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditUserProfile.TrafficProfile);
+                if (frmEditProfile.ShowDialog() == DialogResult.Cancel) return;
+                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditProfile.TrafficProfile);
                 SqliteDatabaseFunctions.SetSelectedDirectoryProfileName(
                     SqliteDatabaseFunctions.DirectoryProfileType.PartitionOffPeak,
-                    frmEditUserProfile.TrafficProfile.Name);
+                    frmEditProfile.TrafficProfile.Name);
                 FillProfileLists();
             }
         }
 
         private void buttonAddNewSearchSpaceOffPeakProfile_Click(object sender, EventArgs e)
         {
-            using (FrmEditDirectoryProfile frmEditUserProfile = new FrmEditDirectoryProfile(null))
+            using (FrmEditDirectoryProfile frmEditProfile = new FrmEditDirectoryProfile(null))
             {
-                if (frmEditUserProfile.ShowDialog() == DialogResult.Cancel) return;
-                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditUserProfile.TrafficProfile);
+                if (frmEditProfile.ShowDialog() == DialogResult.Cancel) return;
+                SqliteDatabaseFunctions.AddDirectoryProfile(frmEditProfile.TrafficProfile);
                 SqliteDatabaseFunctions.SetSelectedDirectoryProfileName(
                     SqliteDatabaseFunctions.DirectoryProfileType.SearchSpaceOffPeak,
-                    frmEditUserProfile.TrafficProfile.Name);
+                    frmEditProfile.TrafficProfile.Name);
                 FillProfileLists();
             }
         }
 
         private void buttonAddNewMessageOffPeakProfile_Click(object sender, EventArgs e)
         {
-            using (FrmEditMessageProfile frmEditUserProfile = new FrmEditMessageProfile(null))
+            using (FrmEditMessageProfile frmEditProfile = new FrmEditMessageProfile(null))
             {
-                if (frmEditUserProfile.ShowDialog() == DialogResult.Cancel) return;
-                SqliteDatabaseFunctions.AddMessageProfile(frmEditUserProfile.TrafficProfile);
+                if (frmEditProfile.ShowDialog() == DialogResult.Cancel) return;
+                SqliteDatabaseFunctions.AddMessageProfile(frmEditProfile.TrafficProfile);
                 // The new message profile becomes the selected off-peak message profile.
-                SqliteDatabaseFunctions.SetSelectedMessageOffPeakProfileName(frmEditUserProfile.TrafficProfile.Name);
+                SqliteDatabaseFunctions.SetSelectedMessageOffPeakProfileName(frmEditProfile.TrafficProfile.Name);
                 FillProfileLists();
             }
         }
@@ -183,12 +183,12 @@ namespace ConnectionNetworkingTrafficGenerator
             buttonSaveSettings.Enabled = false;
         }
 
-        private void comboUserProfile_SelectedValueChanged(object sender, EventArgs e)
+        private void comboProfile_SelectedValueChanged(object sender, EventArgs e)
         {
             buttonSaveSettings.Enabled = true;
         }
 
-        private void timeOffPeakStart_ValueChanged(object sender, EventArgs e)
+        private void timeOffPeak_ValueChanged(object sender, EventArgs e)
         {
             buttonSaveSettings.Enabled = true;
         }
@@ -418,9 +418,9 @@ namespace ConnectionNetworkingTrafficGenerator
             // panel.
             var currentOrder = Settings.Default.LoadDetailsDisplayOrder.Split(';').ToList();
             var i = 0;
-            foreach (string colPrefix in currentOrder)
+            foreach (string groupName in currentOrder)
             {
-                switch (colPrefix.ToLower())
+                switch (groupName.ToLower())
                 {
                     case "users":
                         flowLayoutPanelDirectoryLoadDetails.Controls.SetChildIndex(groupLoadDetailsUsers, i);
@@ -548,8 +548,7 @@ namespace ConnectionNetworkingTrafficGenerator
 
             gridNodes.AutoSize = true;
 
-            var headerCellStyle = gridNodes.ColumnHeadersDefaultCellStyle;
-            headerCellStyle.Font = new Font(gridNodes.Font, FontStyle.Bold);
+            gridNodes.ColumnHeadersDefaultCellStyle.Font = new Font(gridNodes.Font, FontStyle.Bold);
 
             // Rows are kept sorted by server name.
             gridNodes.Sort(gridNodes.Columns[TableColumnNames.ServerName.ToString()], ListSortDirection.Ascending);
@@ -653,16 +652,16 @@ namespace ConnectionNetworkingTrafficGenerator
 
                 switch (state)
                 {
-                    case 3: //connected 
+                    case (int)ConnectionStatus.Connected:
                         row.DefaultCellStyle.BackColor = Color.SeaGreen;
                         break;
-                    case 2: //connecting
+                    case (int)ConnectionStatus.Connecting:
                         row.DefaultCellStyle.BackColor = Color.Tomato;
                         break;
-                    case 1: //ready
+                    case (int)ConnectionStatus.ConnectionFailed:
                         row.DefaultCellStyle.BackColor = Color.DeepSkyBlue;
                         break;
-                    case 0: //not logged in
+                    case (int)ConnectionStatus.Disconnected:
                         row.DefaultCellStyle.BackColor = Color.DarkGray;
                         break;
                     default:
