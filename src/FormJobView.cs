@@ -245,15 +245,15 @@ namespace ConnectionNetworkingTrafficGenerator
 
             //Job history run time...
 
-            DateTime st;
-            DateTime et;
+            DateTime startTime;
+            DateTime endTime;
             // Runtime is shown only when both times parse, so a job with a blank or unparseable
             // EndTime shows an empty box. Example: start 10:00:00 and end 11:30:15 give
             // "01:30:15". Spans over a day show as "1.02:00:00".
-            if (DateTime.TryParse(dr["StartTime"].ToString(),out st) &&
-                DateTime.TryParse(dr["EndTime"].ToString(), out et))
+            if (DateTime.TryParse(dr["StartTime"].ToString(),out startTime) &&
+                DateTime.TryParse(dr["EndTime"].ToString(), out endTime))
             {
-                textJobHistoryTotalRuntime.Text = (et - st).ToString();
+                textJobHistoryTotalRuntime.Text = (endTime - startTime).ToString();
             }
 
             // Stats load last, so the buttons are already set even if the stats fetch fails.
@@ -361,11 +361,11 @@ namespace ConnectionNetworkingTrafficGenerator
             }
 
             //build XML
-            var x = new XmlSerializer(jobView.GetType());
+            var serializer = new XmlSerializer(jobView.GetType());
             string fileName = Path.Combine(Directory.GetParent(Logger.CurrentLogFileName).ToString(), "MALLET_JobHistory_" + DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + "_" + jobId + ".xml");
             using (var writer = new StreamWriter(fileName))
             {
-                x.Serialize(writer, jobView);
+                serializer.Serialize(writer, jobView);
             }
 
             if (MessageBox.Show("XML saved to file - open now?","File Created",MessageBoxButtons.YesNo,MessageBoxIcon.Question)==DialogResult.Yes)
@@ -402,12 +402,12 @@ namespace ConnectionNetworkingTrafficGenerator
             }
 
             //build JSON
-            var x = new JavaScriptSerializer();
-            string j = x.Serialize(jobView);
+            var serializer = new JavaScriptSerializer();
+            string json = serializer.Serialize(jobView);
             string fileName = Path.Combine(Directory.GetParent(Logger.CurrentLogFileName).ToString(), "MALLET_JobHistory_" + DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + "_" + jobId + ".json");
             using (var writer = new StreamWriter(fileName))
             {
-                writer.Write(j);
+                writer.Write(json);
             }
             
             if (MessageBox.Show("JSON saved to file - open now?", "File Created", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
@@ -482,7 +482,7 @@ namespace ConnectionNetworkingTrafficGenerator
         {
             var profile = new DirectoryProfileView();
             profile.ProfileName = pProfileName;
-            if (pProfileName.Equals("{None}"))
+            if (pProfileName.Equals(FormMain.NoProfileString))
             {
                 return profile;
             }
@@ -544,7 +544,7 @@ namespace ConnectionNetworkingTrafficGenerator
         {
             var profile = new MessageProfileView();
             profile.ProfileName = pProfileName;
-            if (pProfileName.Equals("{None}"))
+            if (pProfileName.Equals(FormMain.NoProfileString))
             {
                 return profile;
             }

@@ -600,10 +600,10 @@ namespace ConnectionNetworkingTrafficGenerator
         /// clause, so if Config has more than one row, whichever row SQLite returns first is used.
         /// The setters write only the row with Id=0.
         /// </summary>
-        public static string GetSelectedDirectoryProfileName(DirectoryProfileType pProfile, string pReturnIfNoMatch="")
+        public static string GetSelectedDirectoryProfileName(DirectoryProfileType pProfileType, string pReturnIfNoMatch="")
         {
             string sql;
-            switch (pProfile)
+            switch (pProfileType)
             {
                 case DirectoryProfileType.User:
                     sql = "SELECT UserLoadProfile from Config";
@@ -648,7 +648,7 @@ namespace ConnectionNetworkingTrafficGenerator
                     {
                         Debugger.Break();
                     }
-                    Logger.Log("(error) invalid profile type passed to GetSelecteddirectoryProfileName:"+pProfile,true );
+                    Logger.Log("(error) invalid profile type passed to GetSelecteddirectoryProfileName:"+pProfileType,true );
                     return pReturnIfNoMatch;
             }
 
@@ -683,7 +683,7 @@ namespace ConnectionNetworkingTrafficGenerator
                         // therefore need to treat an empty string as "none selected" as well.
                         return reader[0].ToString();
                     }
-                    Logger.Log("(error) selected profile setting not found in GetSelectedDirectoryProfileName on SqliteDatabaseFunctions.cs:"+pProfile,true);
+                    Logger.Log("(error) selected profile setting not found in GetSelectedDirectoryProfileName on SqliteDatabaseFunctions.cs:"+pProfileType,true);
                 }
                 catch (Exception ex)
                 {
@@ -929,11 +929,11 @@ namespace ConnectionNetworkingTrafficGenerator
         /// This writes the selected profile name for one slot. It returns true when the UPDATE
         /// runs, even if no Config row has Id=0 and nothing was written.
         /// </summary>
-        public static bool SetSelectedDirectoryProfileName(DirectoryProfileType pProfile, string pProfileName)
+        public static bool SetSelectedDirectoryProfileName(DirectoryProfileType pProfileType, string pProfileName)
         {
             string sql;
 
-            switch (pProfile)
+            switch (pProfileType)
             {
                 case DirectoryProfileType.User:
                     sql = "UPDATE Config SET UserLoadProfile = @ProfileName WHERE Id=0";
@@ -976,7 +976,7 @@ namespace ConnectionNetworkingTrafficGenerator
                     {
                         Debugger.Break();
                     }
-                    Logger.Log("(error) invalid profile type passed to SetSelectedDirectoryProfileName:"+pProfile,true );
+                    Logger.Log("(error) invalid profile type passed to SetSelectedDirectoryProfileName:"+pProfileType,true );
                     return false;
             }
 
