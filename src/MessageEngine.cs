@@ -91,7 +91,7 @@ namespace ConnectionNetworkingTrafficGenerator
         private Timer _createSmallMessageToListTimer;
         private Timer _createLargeMessageToUserTimer;
         private Timer _createLargeMessageToListTimer;
-        private Timer _checkLocalMailboxes;
+        private Timer _checkLocalMailboxesTimer;
         private Timer _runTimeTimer;
 
         List<NetworkNode> _activeNetworkNodes;
@@ -514,9 +514,9 @@ namespace ConnectionNetworkingTrafficGenerator
             {
                 _createLargeMessageToUserTimer.Dispose();
             }
-            if(_checkLocalMailboxes != null)
+            if(_checkLocalMailboxesTimer != null)
             {
-                _checkLocalMailboxes.Dispose();
+                _checkLocalMailboxesTimer.Dispose();
             }
             // The run-time timer is optional so the send timers can be torn down on their own.
             if (pIncludeRunTimeTimer && _runTimeTimer != null)
@@ -554,7 +554,7 @@ namespace ConnectionNetworkingTrafficGenerator
             }
 
             //Every minute check local mailboxes for capacity
-            _checkLocalMailboxes = new Timer(CheckLocalMailboxesForCapacity, null, TimeSpan.FromSeconds(60), TimeSpan.FromSeconds(60));
+            _checkLocalMailboxesTimer = new Timer(CheckLocalMailboxesForCapacity, null, TimeSpan.FromSeconds(60), TimeSpan.FromSeconds(60));
 
         }
 

@@ -23,7 +23,7 @@ namespace ConnectionNetworkingTrafficGenerator
         /// Cumulative totals as of the last stored snapshot. DumpPerformanceDataToDatabase
         /// subtracts them to get per-snapshot deltas and then replaces them with the new totals.
         /// </summary>
-        private long _addsBeforeCurrentSnapshot = 0, _editsBeforeCurrentSnapshot = 0, _deletesBeforecurrentSnapshot = 0, _errorsBeforeCurrentSnapshot = 0;
+        private long _addsBeforeCurrentSnapshot = 0, _editsBeforeCurrentSnapshot = 0, _deletesBeforeCurrentSnapshot = 0, _errorsBeforeCurrentSnapshot = 0;
         public ConnectionServer ConnectionServer { get; private set; }
         public TrafficEngine UserTrafficEngine { get; private set; }
         public TrafficEngine ContactTrafficEngine { get; private set; }
@@ -331,9 +331,9 @@ namespace ConnectionNetworkingTrafficGenerator
             // Example: cumulative adds of 40 then 65 across two snapshots store 40 and then 25.
             // The baselines are only updated after the row is written, so the subtraction always
             // uses the previous call's totals.
-            SqliteDatabaseFunctions.AddPerformanceData(CurrentJobId, pSnapshotId, ServerName, LocationObjectId, add - _addsBeforeCurrentSnapshot, edit - _editsBeforeCurrentSnapshot, delete - _deletesBeforecurrentSnapshot, error - _errorsBeforeCurrentSnapshot);
+            SqliteDatabaseFunctions.AddPerformanceData(CurrentJobId, pSnapshotId, ServerName, LocationObjectId, add - _addsBeforeCurrentSnapshot, edit - _editsBeforeCurrentSnapshot, delete - _deletesBeforeCurrentSnapshot, error - _errorsBeforeCurrentSnapshot);
             _addsBeforeCurrentSnapshot = add;
-            _deletesBeforecurrentSnapshot = delete;
+            _deletesBeforeCurrentSnapshot = delete;
             _editsBeforeCurrentSnapshot = edit;
             _errorsBeforeCurrentSnapshot = error;
 
